@@ -1,0 +1,7 @@
+using Singleton;
+
+public class ConnectionController : Singleton<ConnectionController>
+{
+ 
+
+}

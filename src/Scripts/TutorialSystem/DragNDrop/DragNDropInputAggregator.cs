@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class DragNDropInputAggregator : MonoBehaviour 
+{
+	void Start () 
+	{
+		
+	}
+	
+	void Update () 
+	{
+		
+	}
+}

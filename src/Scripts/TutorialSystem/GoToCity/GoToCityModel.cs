@@ -1,0 +1,4 @@
+public class GoToCityModel : StepModel
+{
+	public int To;
+}

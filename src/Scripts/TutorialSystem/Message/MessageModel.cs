@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MessageModel : StepModel
+{
+    public Sprite Sprite;
+
+    public string Text;
+}

@@ -1,0 +1,6 @@
+public class OnScreenMessageModel : StepModel
+{
+	public bool HasDelay;
+
+    public string MessageText;	
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class OnScreenMessageView : MonoBehaviour
+{
+	void Start () 
+	{
+		
+	}
+	void Update () 
+	{
+		
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Condition : MonoBehaviour
+{
+    public virtual bool isCompleted()
+    {
+        return false;
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+public class MarketItemFinder : TargetFinder
+{
+	[SerializeField]
+	private Currency ItemSpecialization;
+	public override GameObject Find()
+	{
+		GameObject contentGO = FindObjectOfType<MarketScreenView>().ContentGO;
+		Transform[] children = new Transform[contentGO.transform.childCount];
+
+		foreach(Transform child in contentGO.transform)
+		{
+			var specItem = child.GetComponent<ItemView>().item as SpecItem as SpecItem;
+			if (specItem.Specialization == ItemSpecialization)
+			{
+				return child.gameObject;
+			}
+		}
+
+		throw new Exception("No sutable Item found for " + ItemSpecialization + " Specializaton");
+	}
+
+}

@@ -1,0 +1,7 @@
+using Tutorial;
+
+public class WaitForEventModel : StepModel
+{
+    public string EventName;
+    public float PostEventDelayTime;
+}
