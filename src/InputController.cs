@@ -1,5 +1,4 @@
 using UnityEngine;
-using RenteVio;
 using UnityEngine.EventSystems;
 
 public class InputController : MonoBehaviour

@@ -1,4 +1,3 @@
-using NotifsPluginsStorage;
 using System.Collections.Generic;
 using System;
 using System.Linq;

@@ -65,7 +65,7 @@ public class AutomationController : MonoBehaviour {
         Timer.Initialize(
             Settings.Data.AutomationDuration * 3600,
             () => { onTimerRelease(); },
-            loop: false,
+            isCycled: false,
             currentTime: bank.CurrentAutomationTime
         );
         Timer.SetOnFocusBack(onFocusBack);

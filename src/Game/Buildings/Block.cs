@@ -166,7 +166,7 @@ public class Block : Cell {
 
     if (bldgLvl == 1) return new HovelMaterializer(this);
     if (bldgLvl == 2) return (Y == 1) ? new WoodenMaterializer(this) : new WoodenMaterializer(this);
-    if (bldgLvl == 3) return (Y == 1) ? new StoneMaterializer(this) : new WoodenMaterializer(this);
+    if (bldgLvl == 3) return (Y == 1) ? (Materializer)new StoneMaterializer(this) : new WoodenMaterializer(this);
     if (bldgLvl == 4) return new CastleMaterializer(this);
     return new CastleMaterializer(this);
   }

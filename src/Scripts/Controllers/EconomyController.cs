@@ -1,8 +1,6 @@
 using System.Collections;
 using GameEvents;
 using System.Collections.Generic;
-using Stores;
-using Stores.Services;
 using UnityEngine;
 using Singleton;
 using System;
@@ -201,7 +199,7 @@ public class EconomyController : Singleton<EconomyController>
 
 	private void AddRevenueOf(Building building) 
 	{
-		World.CurrentCity.Bank.GetWallet (building.Currency).Revenue += building.Revenue;
+		World.CurrentCity.Bank.GetWallet (building.Currency).Revenue += (long)building.Revenue;
 	}
 
 	public void SetCurrencyLockState(Currency currency, bool state) {

@@ -9,4 +9,5 @@ public class ServicesLinks
     public string ITunesPageID;
     public string FacebookPageID;
 	public string FacebokPageName;
+	public string UnityAdsGameId;
 }

@@ -21,7 +21,7 @@ public class SmithyMaterializer : Materializer
 
     protected override void DrawChimney(bool hasVariations = true, float angle = 0)
     {
-        if (Relation == TileRelation.NonValid) return;
+        if (Relation == Block.RelationType.Undefined) return;
         base.DrawChimney(hasVariations, 0);
     }
 }

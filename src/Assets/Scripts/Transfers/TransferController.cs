@@ -600,7 +600,7 @@ public class TransferController : Singleton<TransferController>
 		currentPathLinks = getLinks(currentPathNodes);
 		currentPathLinks.ForEach(x => setLinkState(x));
 		currentTimer = TimerService.New;
-		currentTimer.Initialize(getTime(currentTransfer.Cash.Amount), onDeliver, false, speed:1, startTime:data.CurrentTime);
+		currentTimer.Initialize(getTime(currentTransfer.Cash.Amount), onDeliver, false, updateRate:1, currentTime:data.CurrentTime);
 		currentTimer.SetOnTick(onTimerTick).UpdateEveryFrame().SetOnFocusBack(onFocusBack);
         hintView.DisplayTimer(true);
         displayTimeToReduce(data.CurrentTime);

@@ -1,7 +1,6 @@
 using Assets.SimpleAndroidNotifications;
 using System;
 using UnityEngine;
-using PrilaFen;
 
 public class PushNotificationsController : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UniLinq;
 
 public class HouseBuilding_Dashboard_script : BuildingDashboard
 {

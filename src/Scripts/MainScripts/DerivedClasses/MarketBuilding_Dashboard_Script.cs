@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UniLinq;
 
 public class MarketBuilding_Dashboard_Script : BuildingDashboard
 {

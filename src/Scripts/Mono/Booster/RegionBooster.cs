@@ -53,7 +53,7 @@ public class RegionBooster : MonoBehaviour
     {
         var block = BuildController.Instance.CurrentCell as Block;
         if (block == null) return;
-        if (block.Type == BlockType.Default)
+        if (block.Type == StructureTypes.Building)
         {
             onHouseBlockMoved(block);
         }
@@ -123,7 +123,7 @@ public class RegionBooster : MonoBehaviour
 
         currentBuildings = buildings;
 
-        if (StateController.CurrentState == GameState.Map) return;
+        if (StateController.CurrentState == State.init) return;
         view.Display(true).SetSize(model.Radius);
     }
 
@@ -146,7 +146,7 @@ public class RegionBooster : MonoBehaviour
 
                 Block block = SP.Get<Grid>().Get<Block>(i, 1, j);
                 if (block == null) continue;
-                if (block.Type == BlockType.Default)
+                if (block.Type == StructureTypes.Building)
                 {
                     var building = block.Building as HouseBuilding;
 

@@ -1,4 +1,3 @@
-using Assets.Scripts.Economy;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Assets.Scripts.LocalizationContent.Scripts;
 using TMPro;
 using UnityEngine;
 

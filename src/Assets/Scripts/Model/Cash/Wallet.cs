@@ -1,5 +1,4 @@
 using UnityEngine;
-using AdvancedServices;
 
 [System.Serializable]
 public class Wallet : ICash

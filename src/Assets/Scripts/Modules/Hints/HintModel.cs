@@ -1,4 +1,3 @@
-using DG.Tweening;
 using System.Collections.Generic;
 
 public class HintModel : Singleton.Singleton<HintModel>

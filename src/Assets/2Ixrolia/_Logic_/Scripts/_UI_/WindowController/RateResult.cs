@@ -1,0 +1,5 @@
+public enum RateResult
+{
+    Store,
+    FeedBack
+}

@@ -1,0 +1,4 @@
+public class BehaviorScroll : BaseBehavior
+{
+    public int ScrollContentIndex { get; set; }
+}

@@ -1,0 +1,12 @@
+public enum Currency
+{
+    Soft,
+    Hard,
+    Bread,
+    Wood,
+    Stone,
+    Meat,
+    Steel,
+    Def,
+    neutral
+}

@@ -1,0 +1,5 @@
+public interface ICash
+{
+    Currency Currency { get; }
+    long Amount { get; }
+}

@@ -1,0 +1,8 @@
+namespace Transfer
+{
+    public enum SetupTabs
+    {
+        Currency,
+        Amount
+    }
+}

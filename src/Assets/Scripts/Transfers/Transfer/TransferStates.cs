@@ -1,0 +1,13 @@
+namespace Transfer
+{
+    public enum TransferStates
+    {
+        Idle,
+        SetupCurrency,
+        SetupFrom,
+        SetupTo,
+        SetupAmount,
+        Processing,
+        Finished
+    }
+}

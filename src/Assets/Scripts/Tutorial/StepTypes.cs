@@ -1,0 +1,8 @@
+namespace Tutorial
+{
+    public enum StepTypes
+    {
+        Default,
+        Dynamic
+    }
+}

@@ -1,0 +1,12 @@
+namespace Tutorial
+{
+    public enum TutorialDemandType
+    {
+        NotEnoughCurrency,
+        CityLocked,
+        BuildingNotExist,
+        FeatureLocked,
+        WrongCurrentCity,
+        NotEnoughCurrencyForCity
+    }
+}

@@ -1,0 +1,5 @@
+public enum RewardPlacement
+{
+    TutorialGoal,
+    RewardedVideo
+}

@@ -1,0 +1,9 @@
+public enum RewardType
+{
+    Soft,
+    Hard,
+    Bread,
+    Wood,
+    Stone,
+    AutomationSeconds
+}

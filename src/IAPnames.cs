@@ -1,0 +1,6 @@
+public enum IAPnames
+{
+    Undefined,
+    InfinityAutomation,
+    SubscriptionPremium
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine.Purchasing;
+
+[Serializable]
+public class IAPproduct
+{
+    public IAPnames Name;
+    public string ProductId;
+    public ProductType ProductType;
+}

@@ -1,0 +1,4 @@
+public interface IStoreExternalListner
+{
+    void OnInitialized();
+}

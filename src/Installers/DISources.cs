@@ -1,0 +1,7 @@
+namespace DI
+{
+    public enum DISources
+    {
+        Scene
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class LanguageData
+{
+    public SystemLanguage Name;
+    public Sprite FlagSprite;
+}

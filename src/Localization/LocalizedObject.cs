@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LocalizedObject
+{
+    public string Key;
+    public string Value;
+}

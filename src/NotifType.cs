@@ -1,0 +1,9 @@
+public enum NotifType
+{
+    Empty,
+    Common,
+    TransferDelivered,
+    TransferSkipped,
+    AreaUnlocked,
+    Automation
+}

@@ -1,0 +1,7 @@
+public enum AdPlacement
+{
+    Area,
+    Automation,
+    Transfer,
+    DailyDouble
+}

@@ -1,0 +1,9 @@
+public enum StructureTypes
+{
+    Building,
+    Market,
+    House,
+    Specialization,
+    Wall,
+    Decoration
+}

@@ -1,0 +1,5 @@
+public enum BatchTypes
+{
+    Batch,
+    UnBatch
+}

@@ -1,0 +1,9 @@
+public enum State
+{
+    none,
+    init,
+    idle,
+    build,
+    ui,
+    externalActivity
+}

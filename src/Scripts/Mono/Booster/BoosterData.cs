@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BoosterData : MonoBehaviour
+{
+    public float Range;
+    public int Radius;
+}

@@ -1,0 +1,26 @@
+public enum WindowName
+{
+    None,
+    Global,
+    City,
+    LockedCity,
+    Building,
+    MarketPlace,
+    Automation,
+    DailyDouble,
+    Dialogue,
+    RateUs,
+    Settings,
+    Subscription,
+    TransferSetup,
+    TransferCancel,
+    NotifyMe,
+    NotEnoughMoney,
+    NotImplemented,
+    NoInternetConnection,
+    RequestTimeIsOut,
+    SomethingWentWrong,
+    AdsFailed,
+    IAPCompleted,
+    Area
+}

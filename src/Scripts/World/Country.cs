@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class Country
+{
+    public string Name;
+    public List<City> Cities;
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ComponentTag : MonoBehaviour
+{
+    public List<Tag> Tags;
+}

@@ -1,0 +1,9 @@
+namespace Tutorial
+{
+    public enum HandleResult
+    {
+        StartStep,
+        SkipStep,
+        CompleteStep
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class TargetFinder : MonoBehaviour
+{
+	public abstract GameObject Find();
+}

@@ -1,0 +1,56 @@
+// Stand-in for Unity Ads 3 (UnityEngine.Advertisements): every video plays at once and is watched to the end.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult { Failed, Skipped, Finished }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback { get; set; }
+    }
+
+    public class MetaData
+    {
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public MetaData(string category) { this.category = category; }
+
+        public string category { get; }
+
+        public void Set(string key, object value) => values[key] = value;
+
+        public object Get(string key) => values.TryGetValue(key, out var value) ? value : null;
+    }
+
+    public static class Advertisement
+    {
+        static readonly Dictionary<string, MetaData> metaData = new Dictionary<string, MetaData>();
+
+        public static bool isInitialized { get; private set; }
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            isInitialized = true;
+            Debug.Log("Advertisement: initialized " + gameId + (testMode ? " (test mode)" : ""));
+        }
+
+        public static bool IsReady(string placementId) => true;
+
+        public static void Show(string placementId, ShowOptions showOptions)
+        {
+            Debug.Log("Advertisement: " + placementId + " shown and watched to the end");
+            showOptions?.resultCallback?.Invoke(ShowResult.Finished);
+        }
+
+        public static void SetMetaData(MetaData metaData)
+        {
+            Advertisement.metaData[metaData.category] = metaData;
+            Debug.Log("Advertisement: metadata " + metaData.category + " set");
+        }
+
+        // Test-only: the last metadata set for a category, or null.
+        public static MetaData MetaDataForTest(string category) => metaData.TryGetValue(category, out var m) ? m : null;
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the Homebrew Foldout inspector attribute (Homebrew): groups fields in the editor, nothing at run time.
+using System;
+
+namespace Homebrew
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class FoldoutAttribute : Attribute
+    {
+        public readonly string name;
+        public readonly bool foldEverything;
+
+        public FoldoutAttribute(string name, bool foldEverything = false)
+        {
+            this.name = name;
+            this.foldEverything = foldEverything;
+        }
+    }
+}
