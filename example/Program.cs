@@ -9,6 +9,9 @@ public static class Program
     public static void Main(string[] args)
     {
         Engine.Reset(Path.GetFullPath(args.Length > 0 ? args[0] : "save"));
+        Engine.RegisterScene("Preloader", PreloaderScene.Build);
+        Engine.RegisterScene("Ingame", IngameScene.Build);
+        Prefabs.Register();
         SceneManager.LoadScene("Preloader");
         Engine.Frame();
         string line;

@@ -19,8 +19,8 @@ public class DailyDoubleView : PopupView {
         this.cashListView = cashListView;
 
         ContentUpperText.text = Localization.GetString("City." + cityName) + " " + Localization.GetString("DailyDouble.UpperContentText");
-        DailyDoubleButtonGO.GetComponent<Button>().onClick.AddListener(DailyDoubleController.Instance.OnDailyButtonPressed);
-        ConfirmButtonGO.GetComponent<Button>().onClick.AddListener(delegate { UiController.Instance.CloseCurrentWindow();});
+        DailyDoubleButtonGO.GetComponent<Button>().onClick.SetListner(DailyDoubleController.Instance.OnDailyButtonPressed);
+        ConfirmButtonGO.GetComponent<Button>().onClick.SetListner(delegate { UiController.Instance.CloseCurrentWindow();});
 
         DisplayDailyDoubleButton(mustSuggestDailyDouble);
     }

@@ -33,7 +33,7 @@ public class SharedPopupView : PopupView
             currentButton = rewardButton;
 
         currentButton.gameObject.SetActive(true);
-        currentButton.GetComponentInChildren<Text>().text = Localization.GetString(model.Button.Text);
+        currentButton.GetComponentInChildren<Text>(true).text = Localization.GetString(model.Button.Text);
         currentButton.onClick.AddListener(() =>
         {
             model.Button.Callback.Invoke();
