@@ -1,10 +1,51 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs a test in a load context of its own, so that the game's and the engine's static state start anew, as in a new
+// play session of Unity. A test begins with `if (Fresh.Run(this, nameof(Test))) return;`.
+public static class Fresh
+{
+    static readonly string[] Own = { "TrueTycoon", "UnityEngine", "TrueTycoon.Tests", "Newtonsoft.Json" };
+
+    public static bool Run(object test, string method)
+    {
+        if (AssemblyLoadContext.GetLoadContext(typeof(Fresh).Assembly) != AssemblyLoadContext.Default)
+            return false;
+        var context = new Context();
+        try
+        {
+            var type = context.LoadFromAssemblyName(typeof(Fresh).Assembly.GetName()).GetType(test.GetType().FullName);
+            type.GetMethod(method).Invoke(Activator.CreateInstance(type), null);
+        }
+        catch (TargetInvocationException e)
+        {
+            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+        }
+        finally
+        {
+            context.Unload();
+        }
+        return true;
+    }
+
+    class Context : AssemblyLoadContext
+    {
+        public Context() : base(true) { }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            return Array.IndexOf(Own, name.Name) < 0 ? null : LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+        }
+    }
+}
 
 // Starts the game as the host does: a new save folder, the project's scenes and prefabs, the Preloader scene.
 public static class Game

@@ -6,6 +6,7 @@ public class StartTests
     [Fact]
     public void AcceptingConsentOpensTheFirstCityWithTheWelcomeMessage()
     {
+        if (Fresh.Run(this, nameof(AcceptingConsentOpensTheFirstCityWithTheWelcomeMessage))) return;
         Game.Start();
         bool sessionStarted = false;
         System.Action<object[]> onSessionStarted = p => sessionStarted = true;
