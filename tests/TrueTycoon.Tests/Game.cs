@@ -62,6 +62,23 @@ public static class Game
         return saveFolder;
     }
 
+    // Opens the first city as a player who has come back with the tutorial at that step (past the last step: the whole
+    // tutorial done, every feature it unlocks unlocked); 0 is a new player. Returns the save folder.
+    public static string Open(int tutorialStep = 0)
+    {
+        var saveFolder = Start();
+        if (tutorialStep > 0)
+        {
+            var data = new PlayerData { LastOpenedCityName = "Pineville", LastPlayDate = TimeService.Now.Ticks, AppVersion = Application.version, InstallDate = TimeService.Today.Ticks };
+            data.Tutorial = new TutorialData { StepID = tutorialStep, CachedGoals = new System.Collections.Generic.List<long>() };
+            File.WriteAllText(Path.Combine(saveFolder, "PlayerData.txt"), CryptographyService.Encrypt(JsonUtility.ToJson(data)));
+        }
+        Assert.True(RunUntil(() => Engine.Find("Accept") != null, 5f), "the GDPR dialog is not shown");
+        Tap("Accept");
+        Assert.True(RunUntil(() => World.IsInitialized && StateController.CurrentState == State.idle, 10f), "the city has not opened");
+        return saveFolder;
+    }
+
     public static void Tap(string name)
     {
         var go = Engine.Find(name);
