@@ -162,7 +162,7 @@ public class PushNotificationFabric
 
     private string GetCommonText(int id)
     {
-        var biggest = _world.model.AllCities.ToList().OrderBy(c => c.Buildings.Count)
+        var biggest = _world.model.AllCities.ToList().OrderByDescending(c => c.Buildings.Count)
             .First();
         string commonText = Localization.GetString(CommonNotificationBody + id);
         commonText = commonText.Replace(KeyBiggestCity, biggest.LocalizedName);

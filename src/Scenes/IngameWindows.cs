@@ -402,6 +402,8 @@ public static class IngameWindows
         item.CurrencyIconIMG = Ui<Image>("CurrencyIcon", t);
         var button = Btn("ItemButton", t, item.OnItemPressed);
         item.BtnIMG = button.GetComponent<Image>();
+        item.AvailableBtnSprite = Resources.Load<Sprite>("Graphics/Ui/Market/ItemButton");
+        item.UnavailableBtnSprite = Resources.Load<Sprite>("Graphics/Ui/Market/ItemButtonUnavailable");
         item.PriceField = Label("Price", button.transform);
         item.scrollRect = scroll;
         item.ScrollRectTransform = (RectTransform)scroll.transform;

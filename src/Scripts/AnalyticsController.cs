@@ -161,7 +161,7 @@ public static class AnalyticsController
             float selectedValue = (float)parameters[0];
             double actualScreenDiagonal = (double)parameters[1];
             Dictionary<string, object> eventParams = new Dictionary<string, object>();
-            eventParams.Add("qualityLevel",(double)selectedValue);
+            eventParams.Add("sensitivityLevel",(double)selectedValue);
             eventParams.Add("actualScreenDiagonal", actualScreenDiagonal);
             TrackEvent("SensitivityLevelSelected", eventParams);
         });

@@ -27,6 +27,8 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         static readonly Dictionary<string, MetaData> metaData = new Dictionary<string, MetaData>();
+        static bool ready = true;
+        static ShowResult result = ShowResult.Finished;
 
         public static bool isInitialized { get; private set; }
 
@@ -36,12 +38,12 @@ namespace UnityEngine.Advertisements
             Debug.Log("Advertisement: initialized " + gameId + (testMode ? " (test mode)" : ""));
         }
 
-        public static bool IsReady(string placementId) => true;
+        public static bool IsReady(string placementId) => ready;
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            Debug.Log("Advertisement: " + placementId + " shown and watched to the end");
-            showOptions?.resultCallback?.Invoke(ShowResult.Finished);
+            Debug.Log("Advertisement: " + placementId + " shown, " + result);
+            showOptions?.resultCallback?.Invoke(result);
         }
 
         public static void SetMetaData(MetaData metaData)
@@ -49,6 +51,9 @@ namespace UnityEngine.Advertisements
             Advertisement.metaData[metaData.category] = metaData;
             Debug.Log("Advertisement: metadata " + metaData.category + " set");
         }
+
+        // Test-only: whether a video is ready, and how the videos shown end (by default ready and watched to the end).
+        public static void SetForTest(bool isReady, ShowResult showResult) { ready = isReady; result = showResult; }
 
         // Test-only: the last metadata set for a category, or null.
         public static MetaData MetaDataForTest(string category) => metaData.TryGetValue(category, out var m) ? m : null;

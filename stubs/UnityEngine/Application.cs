@@ -30,8 +30,11 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static string identifier => "com.truetycoon.game";
         public static string version => "1.0";
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability { get; private set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
+
+        // Test-only: the device goes offline (NotReachable) or back online.
+        public static void SetReachabilityForTest(NetworkReachability value) => internetReachability = value;
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 

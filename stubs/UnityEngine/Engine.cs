@@ -113,10 +113,10 @@ namespace UnityEngine
         {
             FrameCount++;
             time += FrameStep;
-            BeforeUpdate();
             LoadPendingScene();
             RunStarts();
             Send("FixedUpdate");
+            BeforeUpdate();
             Send("Update");
             ResumeCoroutines(false);
             RunInvokes();

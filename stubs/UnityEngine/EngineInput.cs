@@ -1,6 +1,7 @@
 // Stand-in for Unity's input handling (Input, EventSystem, OnMouse messages): the host API's input part, Engine.Find/Tap/Press/MoveTo/Release/Look.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -93,6 +94,7 @@ namespace UnityEngine
                 Next(() => UIDown(go, point));
                 Frame();
                 Next(() => UIUp(go));
+                Frame();
                 Frame();
                 return;
             }
@@ -359,15 +361,13 @@ namespace UnityEngine
             return target;
         }
 
-        // Every handler on the object runs; an exception is logged and the others still run, as in Unity.
+        // Every handler on the object (gathered before any runs) runs; an exception is logged and the others still run, as in Unity.
         static void Execute<T>(GameObject go, Action<T> handler)
         {
             if (go == null || !go.activeInHierarchy)
                 return;
-            foreach (var c in go.GetComponents<Component>())
+            foreach (var c in go.GetComponents<Component>().Where(CanHandle<T>).ToList())
             {
-                if (!CanHandle<T>(c))
-                    continue;
                 try
                 {
                     handler((T)(object)c);

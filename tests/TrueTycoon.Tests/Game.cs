@@ -19,21 +19,39 @@ public static class Fresh
     {
         if (AssemblyLoadContext.GetLoadContext(typeof(Fresh).Assembly) != AssemblyLoadContext.Default)
             return false;
-        var context = new Context();
+        InContext(test.GetType(), type => Call(type.GetMethod(method), Activator.CreateInstance(type)));
+        return true;
+    }
+
+    // Runs the static method `method` of `type`, with `args`, in a load context of its own.
+    public static void RunStatic(Type type, string method, params object[] args)
+    {
+        InContext(type, t => Call(t.GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static), null, args));
+    }
+
+    public static void Call(MethodInfo method, object target, params object[] args)
+    {
         try
         {
-            var type = context.LoadFromAssemblyName(typeof(Fresh).Assembly.GetName()).GetType(test.GetType().FullName);
-            type.GetMethod(method).Invoke(Activator.CreateInstance(type), null);
+            method.Invoke(target, args);
         }
         catch (TargetInvocationException e)
         {
             ExceptionDispatchInfo.Capture(e.InnerException).Throw();
         }
+    }
+
+    static void InContext(Type type, Action<Type> run)
+    {
+        var context = new Context();
+        try
+        {
+            run(context.LoadFromAssemblyName(type.Assembly.GetName()).GetType(type.FullName));
+        }
         finally
         {
             context.Unload();
         }
-        return true;
     }
 
     class Context : AssemblyLoadContext
@@ -66,17 +84,46 @@ public static class Game
     // tutorial done, every feature it unlocks unlocked); 0 is a new player. Returns the save folder.
     public static string Open(int tutorialStep = 0)
     {
+        return tutorialStep > 0 ? Open(data => data.Tutorial.StepID = tutorialStep) : Open(null);
+    }
+
+    // Opens the city as a player who comes back with a save: past the tutorial, last in Pineville, changed by `change`;
+    // `before` may put more into the save folder before the game reads it. Returns the save folder.
+    public static string Open(Action<PlayerData> change, Action<string> before = null)
+    {
         var saveFolder = Start();
-        if (tutorialStep > 0)
+        if (change != null)
         {
             var data = new PlayerData { LastOpenedCityName = "Pineville", LastPlayDate = TimeService.Now.Ticks, AppVersion = Application.version, InstallDate = TimeService.Today.Ticks };
-            data.Tutorial = new TutorialData { StepID = tutorialStep, CachedGoals = new System.Collections.Generic.List<long>() };
+            data.Tutorial = new TutorialData { StepID = 99, CachedGoals = new System.Collections.Generic.List<long>() };
+            change(data);
             File.WriteAllText(Path.Combine(saveFolder, "PlayerData.txt"), CryptographyService.Encrypt(JsonUtility.ToJson(data)));
         }
+        if (before != null)
+            before(saveFolder);
         Assert.True(RunUntil(() => Engine.Find("Accept") != null, 5f), "the GDPR dialog is not shown");
         Tap("Accept");
         Assert.True(RunUntil(() => World.IsInitialized && StateController.CurrentState == State.idle, 10f), "the city has not opened");
         return saveFolder;
+    }
+
+    // Starts the game again on the save folder of a game that has quit, with the device clock `awaySeconds` on, as a
+    // new process of the app (a load context of its own), and there runs the static method `then` of `type` with `args`.
+    public static void Restart(string saveFolder, float awaySeconds, Type type, string then, params object[] args)
+    {
+        Fresh.RunStatic(typeof(Game), nameof(Reopen), saveFolder, awaySeconds, type.FullName, then, args);
+    }
+
+    static void Reopen(string saveFolder, float awaySeconds, string type, string then, object[] args)
+    {
+        Engine.Reset(saveFolder);
+        Engine.Away(awaySeconds);
+        Engine.RegisterScene("Preloader", PreloaderScene.Build);
+        Engine.RegisterScene("Ingame", IngameScene.Build);
+        Prefabs.Register();
+        SceneManager.LoadScene("Preloader");
+        Assert.True(RunUntil(() => World.IsInitialized && StateController.CurrentState == State.idle, 10f), "the city has not opened again");
+        Fresh.Call(typeof(Game).Assembly.GetType(type).GetMethod(then, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static), null, new object[] { args });
     }
 
     public static void Tap(string name)

@@ -428,8 +428,8 @@ public class BuildController : Singleton.Singleton<BuildController>
         CurrentCell.Move(pos, license);
         if (license.IsAllowed)
         {
-            Events.BlockMoved.Publish();
             Select(grid.Get(pos));
+            Events.BlockMoved.Publish();
             LeaveStructure();
             prevStructure = CurrentCell.Structure;
         }
@@ -782,7 +782,7 @@ public class BuildController : Singleton.Singleton<BuildController>
 
             pos = new Vector2Int(center.x + radius * sign, center.z + radius * sign);
             Debug.Log(pos.x + " " + pos.y);
-            if (World.CurrentCity.AvailableCells.Contains(pos))
+            if (World.CurrentCity.AvailableCells.Contains(pos) && isInsideGrid(pos))
             {
                 if (grid.Get(pos) == null)
                 {

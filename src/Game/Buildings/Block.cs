@@ -95,7 +95,7 @@ public class Block : Cell {
   }
 
   private void forceScale() =>
-    GO.GetComponentInChildren<Animation>().transform.localScale = Vector3.one;
+    GO.GetComponentInChildren<Animation>(true).transform.localScale = Vector3.one;
 
   private void floatBlock(float distance, bool direction) {
     int directionVal;
@@ -109,6 +109,7 @@ public class Block : Cell {
   public override void Draw() {
     updateRelation();
     Materializer = GetMaterializer();
+    foreach (var collider in GO.GetComponentsInChildren<Collider>()) collider.enabled = !Buildmode;
     Building.SetParentFor(GO);
     Anim = GO.GetComponent<Block_Anim_Script>();
   }
@@ -250,7 +251,7 @@ public class Block : Cell {
     for (int i = X - RoadRadius * 2 - 1; i <= X + RoadRadius * 2 + 1; i++) {
       for (int j = Z - RoadRadius * 2 - 1; j <= Z + RoadRadius * 2 + 1; j++) {
         if (BuildController.isInsideGrid(new Vector3Int(i, 1, j)) &&
-             SP.Get<Grid>().IsStored(i, 1, j))
+             SP.Get<Grid>().IsStored<Block>(i, 1, j))
           rebuildBlocks.Add(SP.Get<Grid>().Get<Block>(i, 1, j));
       }
     }

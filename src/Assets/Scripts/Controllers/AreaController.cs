@@ -86,6 +86,7 @@ public class AreaController : MonoBehaviour
 
     private void onBuy()
     {
+        UiController.Instance.CloseWindow(WindowName.NotEnoughMoney);
         UiController.Instance.CloseWindow(WindowName.Area);
         if (model.TimeState != TimeState.Locked)
         {

@@ -125,6 +125,7 @@ public class GlobalWallet : ICash
                 Debug.Log("Find the Summ of all Pockets");
 
                 long RelativeSummWalletAmount = 0;
+                long accumulatedAmount = 0;
                 for (int i = 0; i < subWallets.Length; i++)
                 {
                     RelativeSummWalletAmount += subWallets[i].Amount;
@@ -138,7 +139,8 @@ public class GlobalWallet : ICash
                     Debug.Log(subWallets[i].Currency + " subWallet" + subWallets[i].Amount);
                     Debug.Log(subWallets[i].Currency + " currentWalletRatio" + currentWalletRatio);
 
-                    var portionFromDiff = (long)(diff * currentWalletRatio);
+                    var portionFromDiff = (long)((decimal)diff * (accumulatedAmount + subWallets[i].Amount) / RelativeSummWalletAmount) - (long)((decimal)diff * accumulatedAmount / RelativeSummWalletAmount);
+                    accumulatedAmount += subWallets[i].Amount;
 
                     subWallets[i].Amount -= portionFromDiff;
                     Debug.Log(subWallets[i].Currency + " Subwallet Amount is" + subWallets[i].Amount);

@@ -231,6 +231,7 @@ public class TransferController : Singleton<TransferController>
 		currentTransfer.Cash.Amount = selectedAmount;
 		currentTransfer.Duration = getTime(selectedAmount);
 		sendTransfer(currentTransfer);
+		Singleton<EconomyController>.Instance.Sub(currentTransfer.Cash, city(currentTransfer.From));
         UiController.Instance.CloseCurrentWindow();
         Debug.Log("Result amount is " + selectedAmount);
 	}
@@ -598,6 +599,7 @@ public class TransferController : Singleton<TransferController>
 		currentPathNodes = getNodes(getPath(currentTransfer.From, currentTransfer.To));
 		currentPathNodes.ForEach(x => setNodeState(x));
 		currentPathLinks = getLinks(currentPathNodes);
+		currentPathWeight = getOverallWeight(currentPathLinks);
 		currentPathLinks.ForEach(x => setLinkState(x));
 		currentTimer = TimerService.New;
 		currentTimer.Initialize(getTime(currentTransfer.Cash.Amount), onDeliver, false, updateRate:1, currentTime:data.CurrentTime);
@@ -606,7 +608,6 @@ public class TransferController : Singleton<TransferController>
         displayTimeToReduce(data.CurrentTime);
         cancellButton.SetActive(true);
         iniitlizeMarker(currentTransfer.Cash);
-		Singleton<EconomyController>.Instance.Sub(currentTransfer.Cash, city(currentTransfer.From));
 	}
 
     void iniitlizeMarker(Cash cash)

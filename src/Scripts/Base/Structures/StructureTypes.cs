@@ -2,8 +2,8 @@ public enum StructureTypes
 {
     Building,
     Market,
-    House,
-    Specialization,
-    Wall,
+    House = Building,
+    Specialization = Building,
+    Wall = 4,
     Decoration
 }

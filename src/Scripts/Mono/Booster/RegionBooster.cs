@@ -136,9 +136,9 @@ public class RegionBooster : MonoBehaviour
         var marketPos = gameObject.transform.position;
         var marketGridPos = new Vector2Int((int)(marketPos.x), (int)(marketPos.z));
         List<HouseBuilding> result = new List<HouseBuilding>();
-        for (int i = marketGridPos.x - radius; i < marketGridPos.x + radius; i++)
+        for (int i = marketGridPos.x - radius; i <= marketGridPos.x + radius; i++)
         {
-            for (int j = marketGridPos.y - radius; j < marketGridPos.y + radius; j++)
+            for (int j = marketGridPos.y - radius; j <= marketGridPos.y + radius; j++)
             {
                 var squareValue = Mathf.Sqrt(Mathf.Pow((marketGridPos.x - i), 2) + Mathf.Pow((marketGridPos.y - j), 2));
                 if (squareValue > radius) continue;

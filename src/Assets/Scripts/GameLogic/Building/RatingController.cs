@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class RatingController : MonoBehaviour
 {
-    private PlayerData playerData;
+    private PlayerData playerData { get { return ProgressController.PlayerData; } }
 
 
     List<string> stepsForShow = new List<string>()
@@ -21,8 +21,6 @@ public class RatingController : MonoBehaviour
     }
     void Start()
     {
-        playerData = ProgressController.PlayerData;
-
         Events.TutorialStepCompleted.Subscribe(onTutorialStepSucceed);
         Events.Rated.Subscribe(onRate);
     }

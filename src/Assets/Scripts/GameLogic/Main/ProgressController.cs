@@ -140,12 +140,12 @@ public partial class ProgressController : Singleton<ProgressController>
         _versionResolver.Resolve(PlayerData.AppVersion);
         UiController.Instance.DisplayForInitialization(true);
 
-        City startCity = GetStartCity();
-
         if (NORBENIA.GDPR.Settings.Consent)
         {
             AnalyticsController.Initialize();
         }
+
+        City startCity = GetStartCity();
 
         LoadWorldData();
 

@@ -83,6 +83,7 @@ public class Decoration : Structure
 		foreach (var c in Cells)
 		{
 			SP.Get<Grid>().Move(c.Pos, c.Pos + offset);
+			c.Pos += offset;
 		}
 	}
 	

@@ -47,6 +47,7 @@ public class RateUsScreenController : WindowController
             {
                 if (StateController.CurrentState == State.externalActivity)
                 {
+                    StateController.SetPrevState();
                     UiController.Instance.CloseCurrentWindow();
                     Events.ProcessingEnded.Publish();
                 }
