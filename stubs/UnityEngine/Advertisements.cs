@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Failed, Finished }
 
     public class ShowOptions
     {
@@ -21,12 +21,11 @@ namespace UnityEngine.Advertisements
 
         public void Set(string key, object value) => values[key] = value;
 
-        public object Get(string key) => values.TryGetValue(key, out var value) ? value : null;
+        public override string ToString() => category + " " + Debug.Format(values);
     }
 
     public static class Advertisement
     {
-        static readonly Dictionary<string, MetaData> metaData = new Dictionary<string, MetaData>();
         static bool ready = true;
         static ShowResult result = ShowResult.Finished;
 
@@ -46,16 +45,9 @@ namespace UnityEngine.Advertisements
             showOptions?.resultCallback?.Invoke(result);
         }
 
-        public static void SetMetaData(MetaData metaData)
-        {
-            Advertisement.metaData[metaData.category] = metaData;
-            Debug.Log("Advertisement: metadata " + metaData.category + " set");
-        }
+        public static void SetMetaData(MetaData metaData) => Debug.Log("Advertisement: metadata " + metaData);
 
         // Test-only: whether a video is ready, and how the videos shown end (by default ready and watched to the end).
         public static void SetForTest(bool isReady, ShowResult showResult) { ready = isReady; result = showResult; }
-
-        // Test-only: the last metadata set for a category, or null.
-        public static MetaData MetaDataForTest(string category) => metaData.TryGetValue(category, out var m) ? m : null;
     }
 }

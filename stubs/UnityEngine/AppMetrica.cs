@@ -1,6 +1,5 @@
 // Stand-in for the Yandex AppMetrica SDK (global AppMetrica): reported events are kept and logged.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public class AppMetrica
@@ -16,7 +15,6 @@ public class AppMetrica
     {
         parameters = parameters == null ? null : new Dictionary<string, object>(parameters);
         SentEvents.Add((message, parameters));
-        Debug.Log("AppMetrica: " + message +
-            (parameters == null ? "" : " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}"));
+        Debug.Log("AppMetrica: " + message + (parameters == null ? "" : " " + Debug.Format(parameters)));
     }
 }

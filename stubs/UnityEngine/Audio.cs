@@ -22,24 +22,14 @@ namespace UnityEngine
 
         public float pitch { get; set; } = 1f;
         public bool isPlaying { get; private set; }
-        internal AudioClip lastOneShot;
 
         public void Play() => isPlaying = clip != null;
 
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play(bool withChildren = true)
-        {
-            isPlaying = true;
-            if (!withChildren)
-                return;
-            foreach (var child in GetComponentsInChildren<ParticleSystem>())
-                child.isPlaying = true;
-        }
+        public void Play(bool withChildren = true) { }
     }
 }

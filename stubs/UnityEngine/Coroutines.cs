@@ -57,7 +57,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(c => c.owner == this && c.routine == routine);
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(c => c.owner == this && c.method == methodName);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.owner == this);
 
@@ -67,7 +66,6 @@ namespace UnityEngine
             Engine.invokes.Add(new Engine.Invocation(this, methodName, Engine.time + time, repeatRate));
 
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
     }
 
     public class YieldInstruction { }
@@ -78,36 +76,17 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
+    // As in Unity, a nested enumerator that waits a frame at a time until the time has passed.
+    public class WaitForSecondsRealtime : IEnumerator
     {
         readonly double until;
         public WaitForSecondsRealtime(float time) => until = Engine.time + time;
-        public override bool keepWaiting => Engine.time < until - 1e-6;
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
         public object Current => null;
-        public bool MoveNext() => keepWaiting;
+        public bool MoveNext() => Engine.time < until - 1e-6;
         public void Reset() { }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => predicate();
-    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public class AsyncOperation : YieldInstruction
     {
@@ -119,7 +98,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         internal readonly string method;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waitingFor;
@@ -130,7 +108,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string method)
         {
             this.owner = owner;
-            this.routine = routine;
             this.method = method;
             stack.Push(routine);
         }

@@ -1,7 +1,6 @@
 // Stand-in for the DevToDev analytics SDK (DevToDev, DTDEditor): events are kept and logged.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace DevToDev
@@ -10,14 +9,12 @@ namespace DevToDev
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public IReadOnlyDictionary<string, object> Values => values;
-
         public void AddParam(string key, string value) => values[key] = value;
         public void AddParam(string key, int value) => values[key] = value;
         public void AddParam(string key, long value) => values[key] = value;
         public void AddParam(string key, double value) => values[key] = value;
 
-        public override string ToString() => "{" + string.Join(", ", values.Select(p => p.Key + "=" + p.Value)) + "}";
+        public override string ToString() => Debug.Format(values);
     }
 
     public static class Analytics
@@ -25,13 +22,7 @@ namespace DevToDev
         public static readonly List<(string Name, CustomEventParams Parameters)> SentEvents =
             new List<(string Name, CustomEventParams Parameters)>();
 
-        public static readonly List<int> TutorialSteps = new List<int>();
-
-        public static void Tutorial(int step)
-        {
-            TutorialSteps.Add(step);
-            Debug.Log("DevToDev: tutorial step " + step);
-        }
+        public static void Tutorial(int step) => Debug.Log("DevToDev: tutorial step " + step);
 
         public static void CustomEvent(string eventName) => CustomEvent(eventName, null);
 

@@ -6,13 +6,6 @@ namespace Kilosoft.Tools
     [AttributeUsage(AttributeTargets.Method)]
     public class EditorButtonAttribute : Attribute
     {
-        public readonly string captureName;
-        public readonly string tooltip;
-
-        public EditorButtonAttribute(string captureName, string tooltip)
-        {
-            this.captureName = captureName;
-            this.tooltip = tooltip;
-        }
+        public EditorButtonAttribute(string captureName, string tooltip) { }
     }
 }

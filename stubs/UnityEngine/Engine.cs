@@ -43,9 +43,9 @@ namespace UnityEngine
         static string pendingScene;
         static AsyncOperation pendingOperation;
 
-        public static float FrameStep { get; set; } = 0.05f;
-        public static int FrameCount { get; private set; }
-        public static DateTime Now => DateTime.Now + away;
+        public static float FrameStep { get; } = 0.05f;
+        internal static int FrameCount { get; private set; }
+        internal static DateTime Now => DateTime.Now + away;
 
         static partial void BeforeUpdate();
         static partial void AfterFrame();
@@ -72,7 +72,6 @@ namespace UnityEngine
             away = TimeSpan.Zero;
             Directory.CreateDirectory(persistentDataPath);
             Application.persistentDataPath = persistentDataPath;
-            Application.targetFrameRate = -1;
             Debug.unityLogger.logEnabled = true;
             Random.generator = new System.Random(0);
             PlayerPrefs.Load();
@@ -87,7 +86,7 @@ namespace UnityEngine
             templates.Remove(Resources.Normalize(resourcesPath));
         }
 
-        public static IEnumerable<GameObject> Roots() => objects.Where(go => !go.destroyed && go.transform.parent == null);
+        internal static IEnumerable<GameObject> Roots() => objects.Where(go => !go.destroyed && go.transform.parent == null);
 
         public static void Run(float seconds)
         {

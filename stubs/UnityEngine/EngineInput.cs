@@ -11,7 +11,7 @@ namespace UnityEngine
     public static partial class Engine
     {
         // Frames a MoveTo takes to bring the pointer to its target.
-        public const int MoveFrames = 10;
+        const int MoveFrames = 10;
         const float DragThreshold = 10f;
 
         static readonly Queue<Action> pendingInput = new Queue<Action>();
@@ -54,7 +54,6 @@ namespace UnityEngine
             Camera.ResetMain();
             Physics.ResetSettings();
             QualitySettings.Reset();
-            RenderTexture.active = null;
         }
 
         // An active object by name, or by a path "A/B/C" of consecutive names; the top-most UI wins when several match.
@@ -62,22 +61,12 @@ namespace UnityEngine
         {
             string[] names = nameOrPath.Split('/');
             GameObject best = null;
-            var bestKey = (ui: -1, order: int.MinValue, index: -1);
-            int index = 0;
             foreach (var root in Roots())
             {
                 foreach (var go in ActiveTree(root))
                 {
-                    index++;
-                    if (!PathMatches(go.transform, names))
-                        continue;
-                    var canvas = go.GetComponentInParent<Canvas>();
-                    var key = (ui: IsUI(go) ? 1 : 0, order: canvas != null ? canvas.sortingOrder : 0, index);
-                    if (key.CompareTo(bestKey) > 0)
-                    {
+                    if (PathMatches(go.transform, names) && (best == null || IsUI(go) || !IsUI(best)))
                         best = go;
-                        bestKey = key;
-                    }
                 }
             }
             return best;
@@ -171,17 +160,11 @@ namespace UnityEngine
             text.Append(' ', depth * 2).Append(t.gameObject.name);
             foreach (var c in t.gameObject.GetComponents<Component>())
             {
+                var label = c is Text uiText ? uiText.text : c is TMPro.TMP_Text tmpText ? tmpText.text : (c as TextMesh)?.text;
+                if (!string.IsNullOrEmpty(label))
+                    text.Append(" [").Append(label.Replace("\r", "").Replace("\n", "\\n")).Append(']');
                 switch (c)
                 {
-                    case Text label when label.text.Length > 0:
-                        text.Append(" [").Append(OneLine(label.text)).Append(']');
-                        break;
-                    case TMPro.TMP_Text label when label.text.Length > 0:
-                        text.Append(" [").Append(OneLine(label.text)).Append(']');
-                        break;
-                    case TextMesh label when !string.IsNullOrEmpty(label.text):
-                        text.Append(" [").Append(OneLine(label.text)).Append(']');
-                        break;
                     case Button button when !button.isActiveAndEnabled || !button.interactable:
                         text.Append(" (off)");
                         break;
@@ -201,8 +184,6 @@ namespace UnityEngine
                     Describe(child, depth + 1, text);
             }
         }
-
-        static string OneLine(string s) => s.Replace("\r", "").Replace("\n", "\\n");
 
         static void Next(Action action) => pendingInput.Enqueue(action);
 
@@ -244,17 +225,8 @@ namespace UnityEngine
         }
 
         // UI: a RectTransform, a Canvas above, or a pointer handler (EventTrigger, Button, Toggle...) on the object.
-        static bool IsUI(GameObject go)
-        {
-            if (go.transform is RectTransform || go.GetComponentInParent<Canvas>() != null)
-                return true;
-            foreach (var c in go.GetComponents<Component>())
-            {
-                if (c is IEventSystemHandler)
-                    return true;
-            }
-            return false;
-        }
+        static bool IsUI(GameObject go) =>
+            go.transform is RectTransform || go.GetComponentInParent<Canvas>() != null || go.GetComponent<IEventSystemHandler>() != null;
 
         static Vector3 UIScreenPoint(GameObject go)
         {
@@ -283,7 +255,7 @@ namespace UnityEngine
             Camera camera = Camera.main;
             if (camera == null)
                 return null;
-            return Physics.Raycast(camera.ScreenPointToRay(Input.pointer), out RaycastHit hit, Mathf.Infinity, ~(1 << 2))
+            return Physics.Raycast(camera.ScreenPointToRay(Input.pointer), out RaycastHit hit, Mathf.Infinity, Physics.DefaultRaycastLayers)
                 ? hit.collider.gameObject
                 : null;
         }

@@ -6,13 +6,6 @@ namespace Homebrew
     [AttributeUsage(AttributeTargets.Field)]
     public class FoldoutAttribute : Attribute
     {
-        public readonly string name;
-        public readonly bool foldEverything;
-
-        public FoldoutAttribute(string name, bool foldEverything = false)
-        {
-            this.name = name;
-            this.foldEverything = foldEverything;
-        }
+        public FoldoutAttribute(string name, bool foldEverything) { }
     }
 }

@@ -36,12 +36,6 @@ namespace NORBENIA.GDPR
             }
         }
 
-        private void Awake()
-        {
-            if (_instance == null)
-                _instance = this;
-        }
-
         public void Init()
         {
             if (dialog != null)

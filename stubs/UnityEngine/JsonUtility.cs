@@ -20,10 +20,7 @@ namespace UnityEngine
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint) =>
-            obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+        public static string ToJson(object obj) => obj == null ? "" : JsonConvert.SerializeObject(obj, Formatting.None, settings);
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
@@ -95,10 +92,7 @@ namespace UnityEngine
                     return Array.CreateInstance(type.GetElementType(), 0);
                 if (type.IsGenericType)
                     return Activator.CreateInstance(type);
-                if (Refers(type, type, 0))
-                    return null;
-                try { return Activator.CreateInstance(type, true); }
-                catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(type); }
+                return Refers(type, type, 0) ? null : Serializer.New(type);
             }
 
             static bool Refers(Type from, Type to, int depth) => depth < 8 && Serializer.SerializedFields(from).Any(f =>

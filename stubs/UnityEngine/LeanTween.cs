@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeOutExpo, easeInOutQuint, easeInOutExpo }
+public enum LeanTweenType { linear, easeOutExpo, easeInOutQuint, easeInOutExpo }
 
 public class LTDescr
 {
@@ -20,7 +20,6 @@ public class LTDescr
     int loopCount;
     bool backwards;
     LeanTweenType ease = LeanTweenType.linear;
-    AnimationCurve curve;
     Action onComplete;
     internal Action<float> onUpdateFloat;
     internal Action<Vector3> onUpdateVector3;
@@ -35,8 +34,7 @@ public class LTDescr
 
     public int id { get; }
 
-    public LTDescr setEase(LeanTweenType easeType) { ease = easeType; curve = null; return this; }
-    public LTDescr setEase(AnimationCurve easeCurve) { curve = easeCurve; return this; }
+    public LTDescr setEase(LeanTweenType easeType) { ease = easeType; return this; }
     public LTDescr setOnUpdate(Action<float> onUpdate) { onUpdateFloat = onUpdate; return this; }
     public LTDescr setOnUpdate(Action<Vector3> onUpdate) { onUpdateVector3 = onUpdate; return this; }
     public LTDescr setOnUpdate(Action<Color> onUpdate) { onUpdateColor = onUpdate; return this; }
@@ -99,8 +97,6 @@ public class LTDescr
 
     float Ease(float t)
     {
-        if (curve != null)
-            return curve.Evaluate(t);
         switch (ease)
         {
             case LeanTweenType.easeOutExpo:
@@ -138,15 +134,14 @@ public class LeanTween : MonoBehaviour
     public static LTDescr value(GameObject gameObject, Vector3 from, Vector3 to, float time)
     {
         var d = Add(gameObject, time);
-        d.apply = r => d.onUpdateVector3?.Invoke(from + (to - from) * r);
+        d.apply = r => d.onUpdateVector3?.Invoke(Vector3.Lerp(from, to, r));
         return d;
     }
 
     public static LTDescr value(GameObject gameObject, Color from, Color to, float time)
     {
         var d = Add(gameObject, time);
-        d.apply = r => d.onUpdateColor?.Invoke(new Color(from.r + (to.r - from.r) * r, from.g + (to.g - from.g) * r,
-            from.b + (to.b - from.b) * r, from.a + (to.a - from.a) * r));
+        d.apply = r => d.onUpdateColor?.Invoke(Color.Lerp(from, to, r));
         return d;
     }
 
@@ -155,7 +150,7 @@ public class LeanTween : MonoBehaviour
         var d = Add(gameObject, time);
         var from = Vector3.zero;
         d.begin = () => from = gameObject.transform.localScale;
-        d.apply = r => gameObject.transform.localScale = from + (to - from) * r;
+        d.apply = r => gameObject.transform.localScale = Vector3.Lerp(from, to, r);
         return d;
     }
 
@@ -167,7 +162,7 @@ public class LeanTween : MonoBehaviour
         d.apply = r =>
         {
             if (to != null)
-                gameObject.transform.position = from + (to.position - from) * r;
+                gameObject.transform.position = Vector3.Lerp(from, to.position, r);
         };
         return d;
     }
@@ -177,7 +172,7 @@ public class LeanTween : MonoBehaviour
         var d = Add(gameObject, time);
         var from = Vector3.zero;
         d.begin = () => from = gameObject.transform.localPosition;
-        d.apply = r => gameObject.transform.localPosition = from + (to - from) * r;
+        d.apply = r => gameObject.transform.localPosition = Vector3.Lerp(from, to, r);
         return d;
     }
 
@@ -186,15 +181,8 @@ public class LeanTween : MonoBehaviour
         var d = Add(gameObject, time);
         var from = Quaternion.identity;
         d.begin = () => from = gameObject.transform.localRotation;
-        d.apply = r => gameObject.transform.localRotation = from * AngleAxis(add * r, axis);
+        d.apply = r => gameObject.transform.localRotation = from * Quaternion.AngleAxis(add * r, axis);
         return d;
-    }
-
-    static Quaternion AngleAxis(float degrees, Vector3 axis)
-    {
-        double half = degrees * Math.PI / 360.0;
-        float k = axis.magnitude > 0f ? (float)Math.Sin(half) / axis.magnitude : 0f;
-        return new Quaternion(axis.x * k, axis.y * k, axis.z * k, (float)Math.Cos(half));
     }
 
     public static void cancel(int uniqueId)

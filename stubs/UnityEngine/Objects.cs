@@ -47,8 +47,6 @@ namespace UnityEngine
             (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
@@ -89,9 +87,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-
-        // Instantiate's copy of this component's state: serialized fields for game scripts, every field for stand-in parts.
-        protected internal virtual void CopyFrom(Component source, Func<object, object> remap) => Serializer.CopyFields(source, this, remap);
     }
 
     public class Behaviour : Component
@@ -195,9 +190,8 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var type in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (type != null && GetComponent(type) == null)
-                        AddComponent(type);
+                if (GetComponent(require.requiredComponent) == null)
+                    AddComponent(require.requiredComponent);
             var component = Create(componentType);
             if (component is MonoBehaviour mb && !isAsset)
             {

@@ -40,8 +40,8 @@ namespace UnityEngine
     {
         static Camera cachedMain;
 
-        public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float fieldOfView { get; } = 60f;
+        public float nearClipPlane { get; } = 0.3f;
         public RenderTexture targetTexture { get; set; }
 
         public int pixelWidth => Screen.width;
@@ -97,7 +97,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        const int DefaultRaycastLayers = ~(1 << 2);
+        internal const int DefaultRaycastLayers = ~(1 << 2);
 
         public static bool queriesHitTriggers { get; set; } = true;
 
@@ -107,9 +107,9 @@ namespace UnityEngine
         {
             hitInfo = default(RaycastHit);
             bool found = false;
-            foreach (var collider in FindColliders())
+            foreach (var collider in Object.FindObjectsOfType<BoxCollider>())
             {
-                if (!collider.enabled || !collider.gameObject.activeInHierarchy || (collider.isTrigger && !queriesHitTriggers))
+                if (!collider.enabled || (collider.isTrigger && !queriesHitTriggers))
                     continue;
                 if (((1 << collider.gameObject.layer) & layerMask) == 0)
                     continue;
@@ -121,8 +121,6 @@ namespace UnityEngine
             }
             return found;
         }
-
-        static BoxCollider[] FindColliders() => Object.FindObjectsOfType<BoxCollider>();
 
         internal static void ResetSettings() => queriesHitTriggers = true;
     }
@@ -148,7 +146,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
         public Vector3 size { get; set; } = Vector3.one;
 
         // Ray against the box in the collider's local space (slab test); a ray that starts inside does not hit, as in Unity.
@@ -157,8 +154,7 @@ namespace UnityEngine
             hit = default(RaycastHit);
             if (!ToLocal(transform, ray.origin, ray.direction, out Vector3 o, out Vector3 d))
                 return false;
-            Vector3 min = center - Vector3.Scale(size, new Vector3(0.5f, 0.5f, 0.5f));
-            Vector3 max = center + Vector3.Scale(size, new Vector3(0.5f, 0.5f, 0.5f));
+            Vector3 max = size * 0.5f, min = -max;
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
             var normal = Vector3.zero;
             for (int axis = 0; axis < 3; axis++)

@@ -7,7 +7,7 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
     public enum PurchaseFailureReason { UserCancelled, PaymentDeclined }
 
@@ -85,9 +85,6 @@ namespace UnityEngine.Purchasing
 
         // Test-only: the next purchase of this product is paid. Nothing else makes a purchase succeed.
         public static void MarkPaidForTest(string productId) => PaidForTest.Add(productId);
-
-        // Test-only: forgets the marks and the purchases the store remembers (owned non-consumables, subscriptions).
-        public static void ResetForTest() { PaidForTest.Clear(); OwnedReceipts.Clear(); }
     }
 
     public class ConfigurationBuilder

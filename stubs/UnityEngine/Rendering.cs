@@ -1,9 +1,7 @@
 // Stand-in for Unity's UnityEngine rendering types: renderers, meshes, materials, textures, sprites, Canvas, TextMesh, QualitySettings. They keep their state; nothing is drawn.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+    public enum PrimitiveType { Cube = 3 }
 
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
@@ -15,22 +13,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-        readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-
-        public Material() { }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            offsets = new Dictionary<string, Vector2>(source.offsets);
-            scales = new Dictionary<string, Vector2>(source.scales);
-        }
-
-        public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
-        public void SetTextureScale(string name, Vector2 value) => scales[name] = value;
-        public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out var v) ? v : Vector2.zero;
-        public Vector2 GetTextureScale(string name) => scales.TryGetValue(name, out var v) ? v : new Vector2(1f, 1f);
+        public void SetTextureOffset(string name, Vector2 value) { }
+        public void SetTextureScale(string name, Vector2 value) { }
     }
 
     public class Renderer : Component
@@ -53,7 +37,7 @@ namespace UnityEngine
             {
                 if (shared != null && !ReferenceEquals(shared, instance))
                 {
-                    instance = new Material(shared) { name = shared.name + " (Instance)" };
+                    instance = new Material { name = shared.name + " (Instance)" };
                     shared = instance;
                 }
                 return shared;
@@ -75,28 +59,6 @@ namespace UnityEngine
             get => (Vector3[])m_Vertices.Clone();
             set => m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone();
         }
-
-        // The mesh of a primitive: Unity's unit cube has 24 vertices (4 a face); other shapes stay empty.
-        internal static Mesh Primitive(PrimitiveType type)
-        {
-            var mesh = new Mesh { name = type.ToString() };
-            if (type != PrimitiveType.Cube)
-                return mesh;
-            var vertices = new List<Vector3>();
-            for (int axis = 0; axis < 3; axis++)
-            {
-                for (int side = -1; side <= 1; side += 2)
-                {
-                    for (int corner = 0; corner < 4; corner++)
-                    {
-                        float u = (corner & 1) == 0 ? -0.5f : 0.5f, v = (corner & 2) == 0 ? -0.5f : 0.5f, w = side * 0.5f;
-                        vertices.Add(axis == 0 ? new Vector3(w, u, v) : axis == 1 ? new Vector3(u, w, v) : new Vector3(u, v, w));
-                    }
-                }
-            }
-            mesh.m_Vertices = vertices.ToArray();
-            return mesh;
-        }
     }
 
     public class MeshFilter : Component
@@ -113,8 +75,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public int width { get; set; }
+        public int height { get; set; }
     }
 
     public class Texture2D : Texture
@@ -145,32 +107,23 @@ namespace UnityEngine
     {
         public static RenderTexture active { get; set; }
 
-        public int depth { get; set; }
-
         public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Canvas : Behaviour
     {
-        public float referencePixelsPerUnit { get; set; } = 100f;
+        public float referencePixelsPerUnit { get; } = 100f;
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public class TextMesh : Component

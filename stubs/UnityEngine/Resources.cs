@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -78,9 +77,7 @@ namespace UnityEngine
         {
             if (type.IsAbstract)
                 return null;
-            Object blank;
-            try { blank = (Object)Activator.CreateInstance(type, true); }
-            catch (MissingMethodException) { blank = (Object)RuntimeHelpers.GetUninitializedObject(type); }
+            var blank = (Object)Serializer.New(type);
             blank.name = name;
             return blank;
         }

@@ -106,7 +106,8 @@ namespace UnityEngine
             return go.transform;
         }
 
-        static object New(Type t)
+        // A new instance, through its parameterless constructor where it has one.
+        internal static object New(Type t)
         {
             try { return Activator.CreateInstance(t, true); }
             catch (MissingMethodException) { return RuntimeHelpers.GetUninitializedObject(t); }
@@ -128,7 +129,7 @@ namespace UnityEngine
                 Func<object, object> remap = o => o is Object u && map.TryGetValue(u, out var copy) ? copy : o;
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component c && !(c is Transform))
-                        ((Component)pair.Value).CopyFrom(c, remap);
+                        CopyFields(c, (Component)pair.Value, remap);
                 root.name = source.name + "(Clone)";
                 if (position.HasValue)
                 {
@@ -185,7 +186,8 @@ namespace UnityEngine
             return go;
         }
 
-        internal static void CopyFields(Component source, Component target, Func<object, object> remap)
+        // Instantiate's copy of a component's state: serialized fields for game scripts, every field for stand-in parts.
+        static void CopyFields(Component source, Component target, Func<object, object> remap)
         {
             var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             foreach (var f in Fields(source.GetType(), true))

@@ -7,7 +7,7 @@ namespace TMPro
     {
         string m_text = "";
 
-        public virtual string text
+        public string text
         {
             get => m_text;
             set => m_text = value ?? "";

@@ -7,8 +7,8 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        public virtual Color color { get; set; } = Color.white;
-        public virtual bool raycastTarget { get; set; } = true;
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -17,7 +17,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+        public enum Type { Filled = 3 }
 
         public enum OriginHorizontal { Left = 0, Right = 1 }
 
@@ -36,7 +36,6 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
         public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 
@@ -44,7 +43,7 @@ namespace UnityEngine.UI
     {
         string m_Text = "";
 
-        public virtual string text
+        public string text
         {
             get => m_Text;
             set => m_Text = value ?? "";
@@ -55,10 +54,10 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
 
-        public virtual bool IsInteractable() => interactable;
+        public bool IsInteractable() => interactable;
 
-        public virtual void OnPointerDown(PointerEventData eventData) { }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public void OnPointerDown(PointerEventData eventData) { }
+        public void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -66,9 +65,9 @@ namespace UnityEngine.UI
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable())
                 return;
@@ -97,7 +96,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnPointerClick(PointerEventData eventData)
+        public void OnPointerClick(PointerEventData eventData)
         {
             if (!IsActive() || !IsInteractable())
                 return;
@@ -110,18 +109,11 @@ namespace UnityEngine.UI
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        float m_MinValue;
         float m_MaxValue = 1f;
         bool m_WholeNumbers;
         float m_Value;
 
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-
-        public float minValue
-        {
-            get => m_MinValue;
-            set { m_MinValue = value; Set(m_Value); }
-        }
+        public SliderEvent onValueChanged { get; } = new SliderEvent();
 
         public float maxValue
         {
@@ -135,7 +127,7 @@ namespace UnityEngine.UI
             set { m_WholeNumbers = value; Set(m_Value); }
         }
 
-        public virtual float value
+        public float value
         {
             get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
             set => Set(value);
@@ -143,7 +135,7 @@ namespace UnityEngine.UI
 
         void Set(float input)
         {
-            float clamped = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float clamped = Mathf.Clamp(input, 0f, m_MaxValue);
             if (m_WholeNumbers)
                 clamped = Mathf.Round(clamped);
             if (m_Value == clamped)
@@ -156,9 +148,8 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public RectTransform content { get; set; }
-        public Vector2 velocity { get; set; }
+        public Vector2 velocity { get; }
         public float horizontalNormalizedPosition { get; set; }
-        public float verticalNormalizedPosition { get; set; }
     }
 
     public class CanvasScaler : UIBehaviour
@@ -173,6 +164,6 @@ namespace UnityEngine.UI
     public class GridLayoutGroup : LayoutGroup
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
-        public Vector2 spacing { get; set; } = Vector2.zero;
+        public Vector2 spacing { get; } = Vector2.zero;
     }
 }

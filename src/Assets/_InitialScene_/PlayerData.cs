@@ -17,6 +17,4 @@ public class PlayerData
     public long LastSubscriptionShowDate;
     public long LastRateScreenShowDate;
     public bool isRated;
-
-    public PlayerData() { }
 }

@@ -12,7 +12,7 @@ public static class Rand
 
     public static bool NextBoolInSequence(int percent)
     {
-        return sequence.Next(0, 100) < percent;
+        return NextInSequence(0, 100) < percent;
     }
 
     public static int Next(int min, int max)
@@ -22,7 +22,7 @@ public static class Rand
 
     public static bool NextBool(int percent)
     {
-        return random.Next(0, 100) < percent;
+        return Next(0, 100) < percent;
     }
 
     public static float NextFloat(float min, float max)
@@ -42,7 +42,7 @@ public static class Rand
 
     public static bool NextBoolBySeed(int chance, int seed)
     {
-        return new Random(seed).Next(0, 100) < chance;
+        return NextBySeed(seed, 0, 100) < chance;
     }
 
     public static int GetIndexByWeight(int[] weights, int seed)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Util
@@ -23,12 +24,7 @@ public static class Util
 
     public static List<Transform> GetChildList(Transform parent)
     {
-        var result = new List<Transform>();
-        foreach (Transform child in parent)
-        {
-            result.Add(child);
-        }
-        return result;
+        return parent.GetChildren().ToList();
     }
 
     public static long RoundUp(long seconds)

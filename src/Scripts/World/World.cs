@@ -43,14 +43,9 @@ public class World : Singleton<World>
     {
         if (Countries == null || Countries.Count == 0)
         {
-            Load(Resources.Load<TextAsset>(DataPath).text);
+            JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>(DataPath).text, this);
+            allCities = null;
         }
-    }
-
-    public void Load(string json)
-    {
-        JsonUtility.FromJsonOverwrite(json, this);
-        allCities = null;
     }
 
     public static void SetCityUnlocked(int cityId)

@@ -1,8 +1,9 @@
 using System;
+using Singleton;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class UiModel : Singleton.Singleton<UiModel>
+public class UiModel : Singleton<UiModel>
 {
     [SerializeField] private CanvasScaler canvasScaler;
     [SerializeField] private float referenceDpi = 160f;

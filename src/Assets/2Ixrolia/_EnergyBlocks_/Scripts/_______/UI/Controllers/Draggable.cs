@@ -9,17 +9,11 @@ public class Draggable : MonoBehaviour
         Outside
     }
 
-    private IDraggableHandler handler;
     private States state;
 
     private IDraggableHandler Handler
     {
-        get
-        {
-            for (var t = transform; t != null && handler == null; t = t.parent)
-                handler = t.GetComponent<IDraggableHandler>();
-            return handler;
-        }
+        get { return GetComponentInParent<IDraggableHandler>(); }
     }
 
     public States State
