@@ -37,13 +37,13 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
 
         // Through every level: scale, then rotation, then position.
-        internal Vector3 TransformPoint(Vector3 point)
+        public Vector3 TransformPoint(Vector3 point)
         {
             var p = localPosition + localRotation * Vector3.Scale(localScale, point);
             return parentTransform == null ? p : parentTransform.TransformPoint(p);
         }
 
-        internal Vector3 InverseTransformPoint(Vector3 point)
+        public Vector3 InverseTransformPoint(Vector3 point)
         {
             if (parentTransform != null)
                 point = parentTransform.InverseTransformPoint(point);

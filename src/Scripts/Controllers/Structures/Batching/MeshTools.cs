@@ -81,25 +81,6 @@ public static class MeshTools
     private static void addVertices(List<Vector3> result, Vector3[] vertices, Transform from, Transform to)
     {
         foreach (var vertex in vertices)
-            result.Add(toLocal(to, toWorld(from, vertex)));
-    }
-
-    private static Vector3 toWorld(Transform transform, Vector3 point)
-    {
-        for (var t = transform; t != null; t = t.parent)
-        {
-            Vector3 scale = t.localScale;
-            point = t.localPosition + t.localRotation * new Vector3(point.x * scale.x, point.y * scale.y, point.z * scale.z);
-        }
-        return point;
-    }
-
-    private static Vector3 toLocal(Transform transform, Vector3 point)
-    {
-        if (transform.parent != null)
-            point = toLocal(transform.parent, point);
-        Vector3 scale = transform.localScale;
-        point = Quaternion.Inverse(transform.localRotation) * (point - transform.localPosition);
-        return new Vector3(point.x / scale.x, point.y / scale.y, point.z / scale.z);
+            result.Add(to.InverseTransformPoint(from.TransformPoint(vertex)));
     }
 }
