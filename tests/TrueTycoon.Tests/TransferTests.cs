@@ -160,6 +160,18 @@ public class TransferTests
     }
 
     [Fact]
+    public void ASliderAtZeroSendsNothing()
+    {
+        if (Fresh.Run(this, nameof(ASliderAtZeroSendsNothing))) return;
+        OpenMapWithTwoCities();
+        long before = Soft(0).Amount;
+        Send(0f);
+        Assert.Equal(before, Soft(0).Amount);
+        Assert.Equal(TransferStates.SetupAmount, Transfers.State);
+        Assert.Equal("0/" + BigNumber.Get(before), Engine.Find("AmountText").GetComponent<Text>().text);
+    }
+
+    [Fact]
     public void TappingTheDeliveredMarkerAddsTheCashToTheDestination()
     {
         if (Fresh.Run(this, nameof(TappingTheDeliveredMarkerAddsTheCashToTheDestination))) return;

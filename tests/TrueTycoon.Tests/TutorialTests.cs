@@ -91,6 +91,19 @@ public class TutorialTests
     }
 
     [Fact]
+    public void TheMarketStepShowsAFreeCellInTheAreaBesideAHouseOnItsEdge()
+    {
+        if (Fresh.Run(this, nameof(TheMarketStepShowsAFreeCellInTheAreaBesideAHouseOnItsEdge))) return;
+        Game.Open();
+        PlayTo("DragNDrop (FirstHouse)");
+        Drag(new Vector3(8, 1, 4));
+        PlayTo("DragNDrop (Market)");
+        Engine.Run(3f);
+        var at = Vector3Int.RoundToInt(CameraController.Instance.transform.position);
+        Assert.Contains(new Vector2Int(at.x, at.z), World.CurrentCity.AvailableCells);
+    }
+
+    [Fact]
     public void TheSecondFloorStepRefusesTheGroundAndEndsOnTopOfTheBakery()
     {
         if (Fresh.Run(this, nameof(TheSecondFloorStepRefusesTheGroundAndEndsOnTopOfTheBakery))) return;
@@ -167,6 +180,29 @@ public class TutorialTests
         Assert.True(Running("Message (Cool) (CV)"));
         Assert.Same(City.GetByID(1), World.CurrentCity);
         Assert.Equal(new List<int> { 26, 27 }, completed);
+    }
+
+    [Fact]
+    public void TheSendStepTopsUpAnEmptySourceCity()
+    {
+        if (Fresh.Run(this, nameof(TheSendStepTopsUpAnEmptySourceCity))) return;
+        OpenAt("BuyCity (Clayville)", 0);
+        EconomyController.Instance.Add(new Cash(2000 - World.CurrentCity.Bank.SoftAmount, Currency.Soft));
+        EconomyController.Instance.Add(new Cash(100, Currency.Bread));
+        for (int i = 0; i < 15 && !Running("Message (Cool) (CV)"); i++)
+        {
+            var arrow = Engine.Find("Arrow(Clone)");
+            if (arrow != null)
+                Engine.Tap(arrow.transform.parent.gameObject);
+            Engine.Run(1f);
+        }
+        var pineville = City.GetByID(0).Bank.GetWallet(Currency.Soft);
+        var clayville = City.GetByID(1).Bank.GetWallet(Currency.Soft);
+        Assert.Equal(0, pineville.Amount);
+        long before = clayville.Amount;
+        PlayTo("MakeTransfer (Send) (CV)");
+        Assert.Equal(5, pineville.Amount);
+        Assert.Equal(before, clayville.Amount);
     }
 
     [Fact]

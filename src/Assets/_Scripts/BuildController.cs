@@ -780,7 +780,7 @@ public class BuildController : Singleton.Singleton<BuildController>
             bool rand = Rand.NextBoolInSequence(50);
             int sign = rand ? 1 : -1;
 
-            pos = new Vector2Int(center.x + radius * sign, center.z + radius * sign);
+            pos = new Vector2Int(center.x + radius * sign, center.z + radius * (Rand.NextBoolInSequence(50) ? 1 : -1));
             Debug.Log(pos.x + " " + pos.y);
             if (World.CurrentCity.AvailableCells.Contains(pos) && isInsideGrid(pos))
             {

@@ -239,7 +239,7 @@ public class TransferController : Singleton<TransferController>
 	long validate(float sliderAmount)
 	{
 		var result = (long)(getMaxAmount() * sliderAmount);
-		return result == 0 ? 1 : result;
+		return result == 0 && sliderAmount > 0 ? 1 : result;
 	}
 
 	public void OnCurrencySelected(Currency currency)

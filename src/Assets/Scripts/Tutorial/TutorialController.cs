@@ -172,7 +172,7 @@ public class TutorialController : Singleton<TutorialController>
         switch (demand.DemandType)
         {
             case Tutorial.TutorialDemandType.NotEnoughCurrency:
-                EconomyController.Instance.Add(demand.Cash);
+                EconomyController.Instance.Add(demand.Cash, City.GetByID(demand.CityID));
                 break;
             case Tutorial.TutorialDemandType.CityLocked:
                 World.SetCityUnlocked(demand.CityID);

@@ -13,6 +13,7 @@ public class MakeTransferModel : StepModel
             var demand = new TutorialDemand
             {
                 DemandType = Tutorial.TutorialDemandType.NotEnoughCurrency,
+                CityID = From,
                 Cash = new Cash(minTransferAmount, ResourceToTransfer)
             };
         
