@@ -71,13 +71,19 @@ public static class Game
     public static string Start()
     {
         var saveFolder = Path.Combine(Path.GetTempPath(), "TrueTycoon.Tests", Guid.NewGuid().ToString("N"));
+        Boot(saveFolder, 0f);
+        Engine.Frame();
+        return saveFolder;
+    }
+
+    static void Boot(string saveFolder, float awaySeconds)
+    {
         Engine.Reset(saveFolder);
+        Engine.Away(awaySeconds);
         Engine.RegisterScene("Preloader", PreloaderScene.Build);
         Engine.RegisterScene("Ingame", IngameScene.Build);
         Prefabs.Register();
         SceneManager.LoadScene("Preloader");
-        Engine.Frame();
-        return saveFolder;
     }
 
     // Opens the first city as a player who has come back with the tutorial at that step (past the last step: the whole
@@ -116,12 +122,7 @@ public static class Game
 
     static void Reopen(string saveFolder, float awaySeconds, string type, string then, object[] args)
     {
-        Engine.Reset(saveFolder);
-        Engine.Away(awaySeconds);
-        Engine.RegisterScene("Preloader", PreloaderScene.Build);
-        Engine.RegisterScene("Ingame", IngameScene.Build);
-        Prefabs.Register();
-        SceneManager.LoadScene("Preloader");
+        Boot(saveFolder, awaySeconds);
         Assert.True(RunUntil(() => World.IsInitialized && StateController.CurrentState == State.idle, 10f), "the city has not opened again");
         Fresh.Call(typeof(Game).Assembly.GetType(type).GetMethod(then, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static), null, new object[] { args });
     }
