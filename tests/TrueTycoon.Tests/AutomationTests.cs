@@ -164,9 +164,7 @@ public class AutomationTests
 
     static Building BuildHouse()
     {
-        Engine.Press(Engine.Find("ObjectItem"));
-        Engine.MoveTo(new Vector3(6f, 0.5f, 6f));
-        Engine.Release();
+        Game.Drag(new Vector3(6f, 0.5f, 6f));
         Engine.Run(0.5f);
         Assert.Single(BuildController.HouseBuildingList);
         return BuildController.HouseBuildingList[0];

@@ -461,9 +461,7 @@ public class BuildingTests
 
     static void Drag(float x, float y, float z)
     {
-        Engine.Press(Engine.Find("ObjectItem"));
-        Engine.MoveTo(new Vector3(x, y, z));
-        Engine.Release();
+        Game.Drag(new Vector3(x, y, z));
         Engine.Run(0.2f);
     }
 

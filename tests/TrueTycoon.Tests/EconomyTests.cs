@@ -291,9 +291,7 @@ public class EconomyTests
     // Drags a block of the selected item from the HUD onto the ground at x, z and returns its building.
     static Building Build(int x, int z)
     {
-        Engine.Press(Engine.Find("ObjectItem"));
-        Engine.MoveTo(new Vector3(x, 0.5f, z));
-        Engine.Release();
+        Game.Drag(new Vector3(x, 0.5f, z));
         Engine.Run(0.2f);
         var block = SP.Get<Grid>().Get<Block>(x, 1, z);
         Assert.True(block != null, "no block built at " + x + "," + z);

@@ -127,6 +127,14 @@ public static class Game
         Fresh.Call(typeof(Game).Assembly.GetType(type).GetMethod(then, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static), null, new object[] { args });
     }
 
+    // Drags a new block from the HUD's item to that point of the city, as a player does.
+    public static void Drag(Vector3 to)
+    {
+        Engine.Press(Engine.Find("ObjectItem"));
+        Engine.MoveTo(to);
+        Engine.Release();
+    }
+
     public static void Tap(string name)
     {
         var go = Engine.Find(name);

@@ -139,9 +139,7 @@ public class GlobalMapTests
 
     static void Build(Vector3 point)
     {
-        Engine.Press(Engine.Find("ObjectItem"));
-        Engine.MoveTo(point);
-        Engine.Release();
+        Game.Drag(point);
         Assert.True(Game.RunUntil(() => BuildController.HouseBuildingList.Count > 0 && StateController.CurrentState == State.idle, 2f), "the house is not built");
     }
 

@@ -29,7 +29,7 @@ public class TutorialTests
         Assert.True(model.IsFirstFloorAllowed);
         Assert.True(DragNDropView.Instance.HandContainerGO.activeInHierarchy);
 
-        Drag(new Vector3(5, 1, 5));
+        Game.Drag(new Vector3(5, 1, 5));
         Await("Message (Collect)", 2f);
         Assert.Single(BuildController.HouseBuildingList);
         Assert.False(DragNDropView.Instance.HandContainerGO.activeInHierarchy);
@@ -73,7 +73,7 @@ public class TutorialTests
         Assert.Equal(StructureTypes.Market, UnityEngine.Object.FindObjectOfType<ObjectItemController>().CurrentItem.Type);
         Assert.False(TutorialModel.Instance.IsMarketPlaceUnlocked);
 
-        Drag(new Vector3(8, 1, 5));
+        Game.Drag(new Vector3(8, 1, 5));
         Await("CollectCurrency (ForBakery)");
         Assert.True(TutorialModel.Instance.IsMarketPlaceUnlocked);
         PlayTo("TapOn3DTarget (Market)");
@@ -96,7 +96,7 @@ public class TutorialTests
         if (Fresh.Run(this, nameof(TheMarketStepShowsAFreeCellInTheAreaBesideAHouseOnItsEdge))) return;
         Game.Open();
         PlayTo("DragNDrop (FirstHouse)");
-        Drag(new Vector3(8, 1, 4));
+        Game.Drag(new Vector3(8, 1, 4));
         PlayTo("DragNDrop (Market)");
         Engine.Run(3f);
         var at = Vector3Int.RoundToInt(CameraController.Instance.transform.position);
@@ -112,7 +112,7 @@ public class TutorialTests
         var model = TutorialModel.Instance;
         Assert.False(model.IsFirstFloorAllowed);
         int blocks = BuildController.BlocksCount;
-        Drag(new Vector3(7, 1, 8));
+        Game.Drag(new Vector3(7, 1, 8));
         Engine.Run(0.5f);
         Assert.Equal(blocks, BuildController.BlocksCount);
         var advisor = Engine.Look(Engine.Find("Advisor"));
@@ -120,7 +120,7 @@ public class TutorialTests
         Assert.True(Running("DragNDrop (SecondFloor)"));
 
         var bakery = BuildController.HouseBuildingList.Single(b => b.Currency == Currency.Bread);
-        Drag((Vector3)((Block)bakery.Cells[0]).Pos + Vector3.up * 0.5f);
+        Game.Drag((Vector3)((Block)bakery.Cells[0]).Pos + Vector3.up * 0.5f);
         Await("BuildAFloor (2)", 2f);
         Assert.Equal(2, bakery.Lvl);
         Assert.True(model.IsFirstFloorAllowed);
@@ -292,7 +292,7 @@ public class TutorialTests
         for (int i = 0; i <= Settings.Data.MinBlocksToWarn; i++)
         {
             EconomyController.Instance.Add(new Cash(3200 - soft.Amount, Currency.Soft));
-            Drag(new Vector3(4 + 2 * (i % 3), 1, 6 + 2 * (i / 3)));
+            Game.Drag(new Vector3(4 + 2 * (i % 3), 1, 6 + 2 * (i / 3)));
         }
         Assert.Equal(blocks + Settings.Data.MinBlocksToWarn + 1, BuildController.BlocksCount);
         Assert.Contains(HintType.PlaceNewBlocks, ProgressController.PlayerData.LearnedHints);
@@ -359,13 +359,6 @@ public class TutorialTests
         });
     }
 
-    static void Drag(Vector3 to)
-    {
-        Engine.Press(Engine.Find("ObjectItem"));
-        Engine.MoveTo(to);
-        Engine.Release();
-    }
-
     // Plays the tutorial as a player until the named step runs: taps what the step points at, drags where it asks,
     // and tops the wallets up where a step needs cash the player would have collected.
     static void PlayTo(string name)
@@ -413,7 +406,7 @@ public class TutorialTests
         {
             var drag = (DragNDropModel)s;
             var bakery = BuildController.HouseBuildingList.Find(b => b.Currency == Currency.Bread);
-            Drag(drag.ObjectType == StructureTypes.Market ? new Vector3(8, 1, 5) : drag.ItemCurrency == Currency.Bread ? (Vector3)((Block)bakery.Cells[0]).Pos + Vector3.up * 0.5f : new Vector3(5, 1, 5));
+            Game.Drag(drag.ObjectType == StructureTypes.Market ? new Vector3(8, 1, 5) : drag.ItemCurrency == Currency.Bread ? (Vector3)((Block)bakery.Cells[0]).Pos + Vector3.up * 0.5f : new Vector3(5, 1, 5));
         }
         else if (s is TapOn3DTargetModel)
         {
@@ -448,7 +441,7 @@ public class TutorialTests
                 Engine.Tap(Engine.Find("ObjectItem"));
                 Engine.Tap(Engine.Find("Item_" + want));
             }
-            Drag(low == null ? new Vector3(6, 1, 8) : (Vector3)((Block)low.Cells[0]).Pos + Vector3.up * 0.5f);
+            Game.Drag(low == null ? new Vector3(6, 1, 8) : (Vector3)((Block)low.Cells[0]).Pos + Vector3.up * 0.5f);
         }
         else
         {
