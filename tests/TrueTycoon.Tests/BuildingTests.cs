@@ -181,7 +181,7 @@ public class BuildingTests
         EconomyController.Instance.Change(10000, Currency.Soft);
         Drag(6, 0.5f, 6);
         var house = BlockAt(6, 1, 6).Building;
-        Assert.True(Game.RunUntil(() => house.Dashboard.State == BuildingDashboard.ResourceState.Wait, 15f), "the house produces nothing");
+        Assert.True(Game.RunUntil(() => house.Dashboard.State == BuildingDashboard.ResourceState.Wait, house.CollectTime + 1f), "the house produces nothing");
         long soft = Amount(Currency.Soft);
         Engine.Tap(Shown(BlockAt(6, 1, 6)));
         Assert.Equal(soft + house.CollectAmount, Amount(Currency.Soft));

@@ -41,20 +41,39 @@ public class TutorialTests
         Assert.Equal(new List<int> { 0, 1, 2 }, completed);
         Assert.True(model.IsResourceCollectionUnlocked && HintController.Instance.IsEnabled);
         var soft = World.CurrentCity.Bank.GetWallet(Currency.Soft);
-        Assert.Contains("[Collect 950 coins]", Engine.Look(Engine.Find("Goal")));
-        Assert.Contains("[" + soft.Amount + "/950]", Engine.Look(Engine.Find("Goal")));
+        Assert.Contains("[Collect 1200 coins]", Engine.Look(Engine.Find("Goal")));
+        Assert.Contains("[" + soft.Amount + "/1200]", Engine.Look(Engine.Find("Goal")));
         var house = BuildController.HouseBuildingList[0];
-        Assert.True(Game.RunUntil(() => house.Dashboard.State == BuildingDashboard.ResourceState.Wait, 10f));
+        Assert.True(Game.RunUntil(() => house.Dashboard.State == BuildingDashboard.ResourceState.Wait, house.CollectTime + 1f));
         Assert.True(Game.RunUntil(() => Engine.Find("CollectCurrency/Hand") != null, 1f), "no hand over the house");
         long before = soft.Amount;
         Engine.Tap(house.GO);
         Assert.True(soft.Amount > before);
-        Assert.Contains("[" + soft.Amount + "/950]", Engine.Look(Engine.Find("Goal")));
-
-        EconomyController.Instance.Add(new Cash(950 - soft.Amount, Currency.Soft));
+        Assert.Contains("[" + soft.Amount + "/1200]", Engine.Look(Engine.Find("Goal")));
         Assert.Equal(new List<int> { 0, 1, 2, 3 }, completed);
         Await("Message (Market)", 3f);
         Assert.Null(Engine.Find("ProgressTypeGoalStagedView"));
+    }
+
+    [Fact]
+    public void ANewPlayerPaysEveryStepWithWhatTheTutorialLeadsThemToEarnAndReachesItsEnd()
+    {
+        if (Fresh.Run(this, nameof(ANewPlayerPaysEveryStepWithWhatTheTutorialLeadsThemToEarnAndReachesItsEnd))) return;
+        Game.Open();
+        var completed = Completed();
+        var endedAtStart = new List<string>();
+        Events.CollectCurrencyStepStarted.Subscribe(p =>
+        {
+            var collect = Step as CollectCurrencyModel;
+            if (collect != null && World.CurrentCity.Bank.GetWallet(collect.Currency).Amount >= collect.RequiredValue)
+                endedAtStart.Add(collect.name);
+        });
+        PlayTo("Message (TutorialEnd)");
+        Assert.True(Game.RunUntil(() => UiController.Instance.CurrentWindowName == WindowName.Dialogue, 3f));
+        Engine.Run(Settings.Data.WindowShowupLockTime);
+        Game.Tap("Aggregator");
+        Assert.Equal(Enumerable.Range(0, TutorialModel.Instance.Steps.Length), completed);
+        Assert.Empty(endedAtStart);
     }
 
     [Fact]
@@ -179,7 +198,7 @@ public class TutorialTests
         Assert.Equal(new[] { "GlobalMapButton", "LockedButton", "BuyCityButton", "ActiveButton", "EnterButton" }, taps.Distinct());
         Assert.True(Running("Message (Cool) (CV)"));
         Assert.Same(City.GetByID(1), World.CurrentCity);
-        Assert.Equal(new List<int> { 26, 27 }, completed);
+        Assert.Equal(new List<int> { 27, 28 }, completed);
     }
 
     [Fact]
@@ -333,6 +352,11 @@ public class TutorialTests
         }
     }
 
+    static bool Ready(Building house)
+    {
+        return house.Dashboard.State == BuildingDashboard.ResourceState.Wait && !house.IsLocked;
+    }
+
     static bool Running(string name)
     {
         return RunningStep == Step && Step.name == name;
@@ -360,10 +384,10 @@ public class TutorialTests
     }
 
     // Plays the tutorial as a player until the named step runs: taps what the step points at, drags where it asks,
-    // and tops the wallets up where a step needs cash the player would have collected.
+    // and collects from the houses that are ready where a step asks to collect.
     static void PlayTo(string name)
     {
-        for (int i = 0; i < 300; i++)
+        for (int i = 0; i < 1000; i++)
         {
             if (Running(name))
                 return;
@@ -381,22 +405,25 @@ public class TutorialTests
             Engine.Tap(UiController.Instance.GetCloseBtn());
             return;
         }
+        if (window != WindowName.None && s is OnScreenMessageModel)
+        {
+            Engine.Tap(UiController.Instance.GetCloseBtn() ?? Engine.Find("GlobalMapScreen/CloseButton"));
+            return;
+        }
         if (window == WindowName.Dialogue && MessageView.Instance.GetComponentInChildren<MessageViewInputAggregator>().enabled)
         {
             Game.Tap("Aggregator");
             return;
         }
-        if (Controller == null || !Running(s.name))
-            return;
-        var bank = World.CurrentCity.Bank;
-        if (s is CollectCurrencyModel)
+        if (RunningStep is CollectCurrencyModel)
         {
-            var collect = (CollectCurrencyModel)s;
-            EconomyController.Instance.Add(new Cash(Math.Max(0, collect.RequiredValue - bank.GetWallet(collect.Currency).Amount), collect.Currency));
+            Game.RunUntil(() => BuildController.HouseBuildingList.Exists(Ready), 60f);
+            foreach (var house in BuildController.HouseBuildingList.FindAll(Ready))
+                Engine.Tap(house.GO);
             return;
         }
-        if (s.ID > 3 && !(s is MessageModel) && bank.GetWallet(Currency.Soft).Amount < 5000)
-            EconomyController.Instance.Add(new Cash(5000, Currency.Soft));
+        if (Controller == null || !Running(s.name))
+            return;
         if (window != WindowName.None && (s is DragNDropModel || s is TapOn3DTargetModel || s is BuildAFloorModel))
         {
             Engine.Tap(UiController.Instance.GetCloseBtn());
@@ -421,27 +448,26 @@ public class TutorialTests
             var card = UnityEngine.Object.FindObjectOfType<MarketScreenView>().ContentGO.GetComponentsInChildren<ItemView>().First(v => v.item is SpecItem && ((SpecItem)v.item).Specialization == spec);
             Engine.Tap(card.transform.Find("ItemButton").gameObject);
         }
+        else if (s is WaitForEventModel && window == WindowName.Automation)
+            Game.Tap("AdsButton");
         else if (s is SetSpecializationModel)
             Engine.Tap(BuildingScreenController.Instance.GetItemGO(((SetSpecializationModel)s).Specialization).transform.Find("ItemButton").gameObject);
         else if (s is BuildAFloorModel)
         {
             var low = BuildController.HouseBuildingList.Find(b => b.Currency == Currency.Bread && b.Lvl < 2);
-            var soft = BuildController.HouseBuildingList.Find(b => b.Currency == Currency.Soft && b.Cells.Count == 1);
-            if (low == null && soft != null)
-            {
-                Engine.Tap(soft.GO);
-                Engine.Run(0.3f);
-                Engine.Tap(BuildingScreenController.Instance.GetItemGO(Currency.Bread).transform.Find("ItemButton").gameObject);
-                Engine.Tap(UiController.Instance.GetCloseBtn());
-                return;
-            }
-            var want = low == null ? Currency.Soft : Currency.Bread;
-            if (UnityEngine.Object.FindObjectOfType<ObjectItemController>().CurrentItem.Specialization != want)
+            if (UnityEngine.Object.FindObjectOfType<ObjectItemController>().CurrentItem.Specialization != Currency.Bread)
             {
                 Engine.Tap(Engine.Find("ObjectItem"));
-                Engine.Tap(Engine.Find("Item_" + want));
+                Engine.Tap(Engine.Find("Item_Bread"));
             }
-            Game.Drag(low == null ? new Vector3(6, 1, 8) : (Vector3)((Block)low.Cells[0]).Pos + Vector3.up * 0.5f);
+            if (low != null)
+                Game.Drag((Vector3)((Block)low.Cells[0]).Pos + Vector3.up * 0.5f);
+            else
+            {
+                var free = World.CurrentCity.AvailableCells.First(c => BuildController.isInsideGrid(c)
+                    && BuildController.BuildingList.All(b => b.Cells.All(x => Math.Max(Math.Abs(x.X - c.x), Math.Abs(x.Z - c.y)) > (b is MarketBuilding ? 2 : 1))));
+                Game.Drag(new Vector3(free.x, 1, free.y));
+            }
         }
         else
         {
