@@ -33,17 +33,33 @@ public static class Program
         {
             case "tap":
             case "press":
-                var go = Engine.Find(arg);
-                if (go == null)
-                    Console.WriteLine("> no active object " + arg);
-                else if (parts[0] == "tap")
-                    Engine.Tap(go);
-                else
-                    Engine.Press(go);
-                break;
             case "move":
-                var xyz = arg.Split(' ');
-                Engine.MoveTo(new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])));
+                var at = Position(arg);
+                var go = at.HasValue ? null : Found(arg);
+                if (parts[0] == "tap" && at.HasValue)
+                    Engine.Tap(at.Value);
+                else if (parts[0] == "tap" && go != null)
+                    Engine.Tap(go);
+                else if (parts[0] == "press" && at.HasValue)
+                    Engine.Press(at.Value);
+                else if (parts[0] == "press" && go != null)
+                    Engine.Press(go);
+                else if (at.HasValue)
+                    Engine.MoveTo(at.Value);
+                else if (go != null)
+                    Engine.MoveTo(go);
+                break;
+            case "slide":
+                var slider = Found(arg?.Split(' ')[0]);
+                try
+                {
+                    if (slider != null)
+                        Engine.Slide(slider, Number(arg.Split(' ')[1]));
+                }
+                catch (InvalidOperationException e)
+                {
+                    Console.WriteLine("> " + e.Message);
+                }
                 break;
             case "release":
                 Engine.Release();
@@ -55,7 +71,9 @@ public static class Program
                 Engine.Away(Number(arg));
                 break;
             case "look":
-                Console.Write(Engine.Look(arg == null ? null : Engine.Find(arg)));
+                var root = arg == null ? null : Found(arg);
+                if (arg == null || root != null)
+                    Console.Write(Engine.Look(root));
                 break;
             case "pause":
                 Engine.Pause();
@@ -67,10 +85,28 @@ public static class Program
                 Engine.Quit();
                 return false;
             default:
-                Console.WriteLine("> commands: tap NAME, press NAME, move X Y Z, release, wait SECONDS, away SECONDS, look [NAME], pause, resume, quit");
+                Console.WriteLine("> commands: tap NAME|X Y Z, press NAME|X Y Z, move X Y Z|NAME, slide NAME VALUE, release, wait SECONDS, away SECONDS, look [NAME], pause, resume, quit");
                 break;
         }
         return true;
+    }
+
+    static GameObject Found(string name)
+    {
+        var go = name == null ? null : Engine.Find(name);
+        if (go == null)
+            Console.WriteLine("> no active object " + name);
+        return go;
+    }
+
+    static Vector3? Position(string arg)
+    {
+        var xyz = (arg ?? "").Split(' ');
+        float x, y, z;
+        if (xyz.Length != 3 || !float.TryParse(xyz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+            || !float.TryParse(xyz[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) || !float.TryParse(xyz[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+            return null;
+        return new Vector3(x, y, z);
     }
 
     static float Number(string s)

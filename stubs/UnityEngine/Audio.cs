@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine audio and particles: AudioSource, AudioClip, ParticleSystem. They keep their state; nothing sounds or shows.
+// Stand-in for Unity's UnityEngine audio and particles: AudioSource, AudioClip, ParticleSystem. A source plays for its clip's length; nothing sounds or shows.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -21,11 +21,18 @@ namespace UnityEngine
         }
 
         public float pitch { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
+        double playingUntil;
 
-        public void Play() => isPlaying = clip != null;
+        // Playing from Play or PlayOneShot until the clip's length has passed, while the source is enabled and active.
+        public bool isPlaying => clip != null && isActiveAndEnabled && Engine.time < playingUntil;
 
-        public void PlayOneShot(AudioClip clip) { }
+        public void Play() => playingUntil = clip == null ? 0 : Engine.time + clip.length;
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            if (clip != null)
+                playingUntil = System.Math.Max(playingUntil, Engine.time + clip.length);
+        }
     }
 
     public class ParticleSystem : Component

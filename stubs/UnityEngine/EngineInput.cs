@@ -1,4 +1,4 @@
-// Stand-in for Unity's input handling (Input, EventSystem, OnMouse messages): the host API's input part, Engine.Find/Tap/Press/MoveTo/Release/Look.
+// Stand-in for Unity's input handling (Input, EventSystem, OnMouse messages): the host API's input part, Engine.Find/Tap/Press/MoveTo/Slide/Release/Look.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,7 +87,13 @@ namespace UnityEngine
                 Frame();
                 return;
             }
-            Press(go);
+            Tap(go.transform.position);
+        }
+
+        // Press and release at the screen point of a world position: what is under the finger gets the touch.
+        public static void Tap(Vector3 worldPosition)
+        {
+            Press(worldPosition);
             Frame();
             Release();
         }
@@ -96,24 +102,41 @@ namespace UnityEngine
         public static void Press(GameObject go)
         {
             CheckTarget(go);
-            bool ui = IsUI(go);
-            Vector3 point = ui ? UIScreenPoint(go) : WorldScreenPoint(go.transform.position);
+            if (IsUI(go))
+                PressAt(UIScreenPoint(go), go);
+            else
+                Press(go.transform.position);
+        }
+
+        // The pointer goes down at the screen point of a world position and is held.
+        public static void Press(Vector3 worldPosition) => PressAt(WorldScreenPoint(worldPosition), null);
+
+        static void PressAt(Vector3 point, GameObject ui)
+        {
             Next(() =>
             {
                 Input.pointer = point;
                 Input.held = true;
                 Input.downThisFrame = true;
-                if (ui)
-                    UIDown(go, point);
+                if (ui != null)
+                    UIDown(ui, point);
             });
             Frame();
         }
 
         // Moves the pointer over MoveFrames frames to the screen point of a world position.
-        public static void MoveTo(Vector3 worldPosition)
+        public static void MoveTo(Vector3 worldPosition) => MoveToScreen(WorldScreenPoint(worldPosition));
+
+        // Moves the pointer over MoveFrames frames onto an object (a UI object: where it is on the screen).
+        public static void MoveTo(GameObject go)
+        {
+            CheckTarget(go);
+            MoveToScreen(IsUI(go) ? UIScreenPoint(go) : WorldScreenPoint(go.transform.position));
+        }
+
+        static void MoveToScreen(Vector3 to)
         {
             Vector3 from = Input.pointer;
-            Vector3 to = WorldScreenPoint(worldPosition);
             for (int i = 1; i <= MoveFrames; i++)
             {
                 Vector3 point = Vector3.Lerp(from, to, (float)i / MoveFrames);
@@ -139,6 +162,17 @@ namespace UnityEngine
                     Input.upThisFrame = true;
                 }
             });
+            Frame();
+        }
+
+        // A player's drag of the slider to that value: it fires onValueChanged.
+        public static void Slide(GameObject go, float value)
+        {
+            CheckTarget(go);
+            var slider = go.GetComponent<Slider>();
+            if (slider == null || !slider.isActiveAndEnabled || !slider.interactable)
+                throw new InvalidOperationException(go.name + " is not a slider that can be moved");
+            Next(() => slider.value = value);
             Frame();
         }
 
@@ -172,7 +206,14 @@ namespace UnityEngine
                         text.Append(toggle.isOn ? " (toggle: on)" : " (toggle: off)");
                         break;
                     case Slider slider:
-                        text.Append(" (slider: ").Append(slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(')');
+                        text.Append(" (slider: ").Append(Number(slider.value)).Append(')');
+                        break;
+                    case AudioSource audio when audio.isPlaying:
+                        text.Append(" (audio: ").Append(audio.clip.name).Append(", volume ").Append(Number(audio.volume)).Append(')');
+                        break;
+                    case Collider collider when collider.enabled && !IsUI(t.gameObject):
+                        var p = t.position;
+                        text.Append(" (at ").Append(Number(p.x)).Append(' ').Append(Number(p.y)).Append(' ').Append(Number(p.z)).Append(')');
                         break;
                 }
             }
@@ -184,6 +225,8 @@ namespace UnityEngine
                     Describe(child, depth + 1, text);
             }
         }
+
+        static string Number(float value) => value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
 
         static void Next(Action action) => pendingInput.Enqueue(action);
 

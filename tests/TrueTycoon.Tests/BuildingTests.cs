@@ -239,6 +239,15 @@ public class BuildingTests
         Assert.Same(moving.Building, Assert.Single(BuildController.HouseBuildingList));
         Assert.Equal(1, BuildController.BlocksCount);
         Assert.Equal(900, Amount(Currency.Soft));
+
+        Engine.Press(Shown(moving));
+        Engine.Run(1f);
+        Engine.MoveTo(Engine.Find("ObjectItem/Aggregator"));
+        Engine.Release();
+        Engine.Run(0.2f);
+        Assert.Null(BlockAt(4, 1, 8));
+        Assert.Empty(BuildController.HouseBuildingList);
+        Assert.Equal(1000, Amount(Currency.Soft));
     }
 
     [Fact]
