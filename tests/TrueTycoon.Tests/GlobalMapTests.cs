@@ -92,6 +92,7 @@ public class GlobalMapTests
         Assert.Equal(2500 - 2000, pineville.GetWallet(Currency.Soft).Amount);
         Assert.Equal(150 - 100, pineville.GetWallet(Currency.Bread).Amount);
         Assert.Equal(2500 - 2000 + clayville.Bank.SoftAmount, World.Instance.GlobalBank.GetWallet(Currency.Soft).Amount);
+        Assert.Contains("[" + BigNumber.Get(2500 - 2000 + clayville.Bank.SoftAmount) + "]", Engine.Look(Engine.Find("GlobalMapScreen/GlobalBank")));
     }
 
     [Fact]

@@ -134,7 +134,6 @@ public class ServicesTests
         Open(data => { }, "{\"ID\":0,\"Name\":\"Pineville\",\"IsUnlocked\":true,\"Buildings\":[{\"Type\":0,\"Currency\":0,\"BlockPositions\":[{\"x\":4.0,\"y\":1.0,\"z\":4.0}]}]}");
         Game.Tap("AutomateButton");
         Game.Tap("AutomationScreen/AdsButton");
-        Engine.Run(Settings.Data.SaveDataTime);
         Engine.Pause();
 
         var scheduled = NotificationManager.Scheduled;

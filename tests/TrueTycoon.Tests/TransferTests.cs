@@ -42,6 +42,7 @@ public class TransferTests
         Assert.Equal(TransferStates.SetupTo, Transfers.State);
         Game.Tap("Node0");
         Assert.Equal(TransferStates.SetupFrom, Transfers.State);
+        Assert.Contains("[" + Localization.GetString("GlobalMap.Transfer.Hint.Text.1") + "]", Engine.Look(Engine.Find("TransferHint")));
         Game.Tap("Node0");
         Game.Tap("Node1");
         Assert.Equal(TransferStates.SetupAmount, Transfers.State);

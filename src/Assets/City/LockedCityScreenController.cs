@@ -64,6 +64,7 @@ public class LockedCityScreenController : WindowController {
 		UiController.Instance.CloseCurrentWindow();
 
 		Singleton.Singleton<SelectionController>.Instance.onCityUnlocked(pickedCity.ID);
+		Singleton.Singleton<EconomyController>.Instance.Refresh();
 	}
 
 

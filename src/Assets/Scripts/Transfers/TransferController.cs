@@ -196,6 +196,7 @@ public class TransferController : Singleton<TransferController>
 			{
 				node.SetAsIdle();
 				State = TransferStates.SetupFrom;
+				hintView.SetHint("GlobalMap.Transfer.Hint.Text.1");
 			}
 		}
 		Events.Transfer.NodeSelected.Publish();
