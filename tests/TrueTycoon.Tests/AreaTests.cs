@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -89,6 +90,7 @@ public class AreaTests
         Game.Tap("AreaButton");
         Game.Tap("AreaScreen/BuyButton");
         Engine.Run(10f);
+        long quit = DateTime.Now.Ticks;
         Engine.Quit();
         float left = area.CurrentTime;
         var copy = saveFolder + "-copy";
@@ -96,7 +98,7 @@ public class AreaTests
         foreach (var file in Directory.GetFiles(saveFolder))
             File.Copy(file, Path.Combine(copy, Path.GetFileName(file)));
 
-        Game.Restart(saveFolder, 20f, typeof(AreaTests), nameof(StillUnlocking), left);
+        Game.Restart(saveFolder, 20f, typeof(AreaTests), nameof(StillUnlocking), left, quit);
         Game.Restart(copy, left + 1f, typeof(AreaTests), nameof(Unlocked));
     }
 
@@ -104,7 +106,8 @@ public class AreaTests
     {
         var area = World.CurrentCity.Areas[0].Model;
         Assert.Equal(TimeState.Proceccing, area.TimeState);
-        Assert.InRange(area.CurrentTime, (float)args[0] - 35f, (float)args[0] - 20f);
+        float real = (float)(DateTime.Now - new DateTime((long)args[1])).TotalSeconds;
+        Assert.InRange(area.CurrentTime, (float)args[0] - 20f - real - Time.time - 1f, (float)args[0] - 20f);
         Assert.Contains("Area0\n    AreaButton [" + SecondsToString.GetShortString(area.CurrentTime, 2) + "]", Engine.Look(Engine.Find("AreaEntrances")));
         AssertGround(area, false);
     }

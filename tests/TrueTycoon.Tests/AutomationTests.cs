@@ -86,14 +86,16 @@ public class AutomationTests
         Game.Tap("AdsButton");
         Engine.Run(0.2f);
         Game.Tap("AutomationScreen/CloseButton");
+        var paused = DateTime.Now;
         Engine.Pause();
         soft = bank.SoftAmount;
         float left = Automation.Timer.GetCurrentTime();
         Engine.Away(Hour);
         Engine.Resume();
-        Assert.InRange(bank.SoftAmount - soft, (long)(wallet.Revenue * (Hour * factor)), (long)(wallet.Revenue * (Hour * factor)) + wallet.Revenue);
-        Assert.InRange(Automation.Timer.GetCurrentTime(), left - Hour - 1f, left - Hour);
-        Assert.InRange(bank.CurrentAutomationTime, left - Hour - 1f, left - Hour);
+        float real = Since(paused);
+        Assert.InRange(bank.SoftAmount - soft, (long)(wallet.Revenue * (Hour * factor)), (long)(wallet.Revenue * ((Hour + real) * factor)) + wallet.Revenue);
+        Assert.InRange(Automation.Timer.GetCurrentTime(), left - Hour - real - 1f, left - Hour);
+        Assert.InRange(bank.CurrentAutomationTime, left - Hour - real - 1f, left - Hour);
 
         bool expired = false;
         Events.CurrentCityAutomationExpired.Subscribe(() => expired = true);
@@ -109,11 +111,13 @@ public class AutomationTests
         Assert.Null(Engine.Find("AutomationTimer"));
 
         ProgressController.PlayerData.PlayerBonuses.IsAutomated = true;
+        paused = DateTime.Now;
         Engine.Pause();
         soft = bank.SoftAmount;
         Engine.Away(10 * Hour);
         Engine.Resume();
-        Assert.InRange(bank.SoftAmount - soft, (long)(wallet.Revenue * (10 * Hour * factor)), (long)(wallet.Revenue * (10 * Hour * factor)) + wallet.Revenue);
+        real = Since(paused);
+        Assert.InRange(bank.SoftAmount - soft, (long)(wallet.Revenue * (10 * Hour * factor)), (long)(wallet.Revenue * ((10 * Hour + real) * factor)) + wallet.Revenue);
     }
 
     [Fact]
@@ -127,19 +131,20 @@ public class AutomationTests
         Engine.Run(2f);
         var bank = World.CurrentCity.Bank;
         bank.LastDailyDoubleDate = TimeService.Now.AddDays(-1).Ticks;
+        long quit = DateTime.Now.Ticks;
         Engine.Quit();
         Assert.True(bank.GetWallet(Currency.Soft).Revenue > 0, "the house has no revenue");
-        Game.Restart(saveFolder, 2 * Hour, typeof(AutomationTests), nameof(WelcomeBack), bank.CurrentAutomationTime);
+        Game.Restart(saveFolder, 2 * Hour, typeof(AutomationTests), nameof(WelcomeBack), bank.CurrentAutomationTime, quit);
     }
 
     static void WelcomeBack(object[] args)
     {
-        float left = (float)args[0] - 2 * Hour;
+        float left = (float)args[0] - 2 * Hour, real = Since(new DateTime((long)args[1]));
         var bank = World.CurrentCity.Bank;
         Assert.True(bank.AutomatedSelf && BuildController.HouseBuildingList[0].Dashboard.IsAutomated);
-        Assert.InRange(Automation.Timer.GetCurrentTime(), left - 15f, left);
+        Assert.InRange(Automation.Timer.GetCurrentTime(), left - real - Time.time - 1f, left);
         Assert.NotNull(Engine.Find("AutomationTimer"));
-        Assert.InRange(bank.AwayTimeDumped, 2 * Hour * Settings.Data.AwayFactor, (2 * Hour + 15f) * Settings.Data.AwayFactor);
+        Assert.InRange(bank.AwayTimeDumped, 2 * Hour * Settings.Data.AwayFactor, (2 * Hour + real) * Settings.Data.AwayFactor);
         long earned = (long)(bank.GetWallet(Currency.Soft).Revenue * bank.AwayTimeDumped);
 
         Assert.True(Game.RunUntil(() => UiController.CurrentWindow != null && UiController.CurrentWindow.Name == WindowName.DailyDouble, 2f), "no welcome back");
@@ -155,6 +160,12 @@ public class AutomationTests
         Assert.Equal(TimeService.Today, new DateTime(bank.LastDailyDoubleDate).Date);
         Game.Tap("DailyDoubleScreen/ConfirmButton");
         Assert.Equal(WindowName.Subscription, UiController.CurrentWindow.Name);
+    }
+
+    // The real seconds since `start`: the device clock moves on with them between a save and a later read.
+    static float Since(DateTime start)
+    {
+        return (float)(DateTime.Now - start).TotalSeconds;
     }
 
     static AutomationController Automation

@@ -72,6 +72,7 @@ public class SavingTests
         Action<object[]> onFocusIn = p => away = (TimeSpan)p[0];
         Events.OnApplicationFocusIn.Subscribe(onFocusIn);
 
+        var paused = DateTime.Now;
         Engine.Pause();
         Assert.NotEmpty(NotificationManager.Scheduled);
         Engine.Away(3600f);
@@ -79,7 +80,7 @@ public class SavingTests
         Engine.Resume();
         Events.OnApplicationFocusIn.Unsubscribe(onFocusIn);
 
-        Assert.InRange(away.TotalSeconds, 3600.0, 3610.0);
+        Assert.InRange(away.TotalSeconds, 3600.0, 3600.0 + (DateTime.Now - paused).TotalSeconds);
         Assert.NotSame(sessionData, ProgressController.PlayerData);
         Assert.Equal(sessionData.SessionId + 1, ProgressController.PlayerData.SessionId);
         Assert.Empty(NotificationManager.Scheduled);

@@ -79,10 +79,11 @@ public class ServicesTests
     public void TheSubscriptionIsOfferedOnALaterSessionOncePerSuggestionTime()
     {
         if (Fresh.Run(this, nameof(TheSubscriptionIsOfferedOnALaterSessionOncePerSuggestionTime))) return;
+        long before = DateTime.Now.Ticks;
         Open(data => data.SessionId = 1);
         Assert.Equal(WindowName.Subscription, UiController.CurrentWindow.Name);
         Assert.Contains(Settings.Data.TransferSpeedBoost.ToString(), ((SubscriptionScreenView)UiController.CurrentWindow.View).ItemText.text);
-        Assert.Equal(TimeService.Now.Ticks, ProgressController.PlayerData.LastSubscriptionShowDate, TimeSpan.TicksPerSecond);
+        Assert.InRange(ProgressController.PlayerData.LastSubscriptionShowDate, before, TimeService.Now.Ticks);
         Game.Tap("SubscriptionScreen/CloseButton");
 
         var offer = UnityEngine.Object.FindObjectOfType<SubscriptionController>();

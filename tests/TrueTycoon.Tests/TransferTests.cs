@@ -1,3 +1,4 @@
+using System;
 using Transfer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -205,8 +206,9 @@ public class TransferTests
         var folder = OpenMapWithTwoCities();
         Send(0.5f);
         long left = Soft(0).Amount;
+        long quit = DateTime.Now.Ticks;
         Engine.Quit();
-        Game.Restart(folder, 10f, typeof(TransferTests), nameof(ResumedTransferGoesOn), folder, left);
+        Game.Restart(folder, 10f, typeof(TransferTests), nameof(ResumedTransferGoesOn), folder, left, quit);
     }
 
     static void ResumedTransferGoesOn(object[] args)
@@ -214,7 +216,8 @@ public class TransferTests
         long left = (long)args[1];
         Assert.Equal(TransferStates.Processing, Transfers.State);
         Assert.Equal(left, Soft(0).Amount);
-        Assert.InRange(CurrentTime(), 50f - 10f - 2f, 50f - 10f);
+        double real = (DateTime.Now - new DateTime((long)args[2])).TotalSeconds;
+        Assert.InRange(CurrentTime(), 50f - 10f - real - Time.time - 2f, 50f - 10f);
         Game.Tap("GlobalMapButton");
         Game.Tap("TransferButton");
         var marker = Engine.Find("Marker");
