@@ -35,6 +35,8 @@ public class AutomationTests
         Engine.Run(house.CollectTime + 0.5f);
         Assert.Equal(soft + house.CollectAmount, bank.SoftAmount);
         Assert.Equal(BuildingDashboard.ResourceState.Processing, house.Dashboard.State);
+        Engine.Tap(house.GO);
+        Assert.Equal(soft + house.CollectAmount, bank.SoftAmount);
     }
 
     [Fact]

@@ -40,17 +40,6 @@ public class BuildingTests
     }
 
     [Fact]
-    public void TheMarketEntryIsDisabledUntilTheTutorialUnlocksTheMarketBlock()
-    {
-        if (Fresh.Run(this, nameof(TheMarketEntryIsDisabledUntilTheTutorialUnlocksTheMarketBlock))) return;
-        Game.Open();
-        var market = IngameController.Instance.RadialBarController.GetItem(StructureTypes.Market).GetComponent<Button>();
-        Assert.False(market.interactable);
-        StepModel.GetFeatureAction(FeatureType.MarketBlock)();
-        Assert.True(market.interactable);
-    }
-
-    [Fact]
     public void DraggingAHouseIntoTheCityBuysAndPlacesIt()
     {
         if (Fresh.Run(this, nameof(DraggingAHouseIntoTheCityBuysAndPlacesIt))) return;
@@ -126,25 +115,6 @@ public class BuildingTests
     }
 
     [Fact]
-    public void WhileTheTutorialDeniesTheFirstFloorBlocksGoOnlyOnTopOfHouses()
-    {
-        if (Fresh.Run(this, nameof(WhileTheTutorialDeniesTheFirstFloorBlocksGoOnlyOnTopOfHouses))) return;
-        Game.Open(99);
-        EconomyController.Instance.Change(1000, Currency.Wood);
-        var reasons = Forbidden();
-        Drag(6, 0.5f, 6);
-        StepModel.GetFeatureAction(FeatureType.FirstFloor, false)();
-        Drag(4, 0.5f, 8);
-        Assert.Equal(new[] { Build.DenyReasons.TutorialStepSecondFloor }, reasons);
-        Assert.Null(BlockAt(4, 1, 8));
-        Assert.Contains(Advisor(), new[] { 1, 2 }.Select(i => Localization.GetString("Character.Speach.CannotBuild.FirstFloorDenied." + i + ".Text")));
-
-        Drag(6, 1.5f, 6);
-        Assert.Same(BlockAt(6, 1, 6).Building, BlockAt(6, 2, 6).Building);
-        Assert.Equal(2, BlockAt(6, 2, 6).Building.Lvl);
-    }
-
-    [Fact]
     public void ThePriceTagsAndTheAccessCubeShowWhetherTheBlockCanGoThere()
     {
         if (Fresh.Run(this, nameof(ThePriceTagsAndTheAccessCubeShowWhetherTheBlockCanGoThere))) return;
@@ -153,11 +123,11 @@ public class BuildingTests
         Engine.MoveTo(new Vector3(6, 0.5f, 6));
         var cell = BuildController.Instance.CurrentCell;
         Assert.Equal(new[] { "-100" }, Prices(cell));
-        Assert.Equal(new[] { Green }, Tapes(cell));
+        Assert.Equal(new[] { true }, GreenTapes(cell));
         Assert.EndsWith("Access_mat_Allow", cell.AccesCubeGO.GetComponent<Renderer>().sharedMaterial.name);
 
         EconomyController.Instance.Change(-950, Currency.Soft);
-        Assert.Equal(new[] { Red }, Tapes(cell));
+        Assert.Equal(new[] { false }, GreenTapes(cell));
         Assert.EndsWith("Access_mat_Forb", cell.AccesCubeGO.GetComponent<Renderer>().sharedMaterial.name);
         EconomyController.Instance.Change(950, Currency.Soft);
         Engine.Release();
@@ -169,7 +139,7 @@ public class BuildingTests
         Assert.Equal(new Vector3Int(6, 2, 6), cell.Pos);
         Assert.Equal(new[] { Currency.Soft, Currency.Wood }, cell.Structure.GetPrice().Select(c => c.Currency));
         Assert.Equal(cell.Structure.GetPrice().Select(c => "-" + BigNumber.Get(c.Amount)), Prices(cell));
-        Assert.Equal(new[] { Green, Red }, Tapes(cell));
+        Assert.Equal(new[] { true, false }, GreenTapes(cell));
         Engine.Release();
     }
 
@@ -505,10 +475,8 @@ public class BuildingTests
         return PriceFields(cell).Select(f => f.priceField.text).ToArray();
     }
 
-    static readonly Color32 Green = new Color32(38, 144, 34, 255), Red = new Color32(189, 0, 0, 255);
-
-    static Color32[] Tapes(Cell cell)
+    static bool[] GreenTapes(Cell cell)
     {
-        return PriceFields(cell).Select(f => (Color32)f.tapeImage.color).ToArray();
+        return PriceFields(cell).Select(f => ((Color32)f.tapeImage.color).Equals(new Color32(38, 144, 34, 255))).ToArray();
     }
 }

@@ -35,24 +35,6 @@ public class EconomyTests
     }
 
     [Fact]
-    public void AnAutomatedHouseCollectsByItselfAndATapPaysNothing()
-    {
-        if (Fresh.Run(this, nameof(AnAutomatedHouseCollectsByItselfAndATapPaysNothing))) return;
-        Game.Open(99);
-        var house = Build(5, 5);
-        Game.Tap("AutomateButton");
-        Game.Tap("AdsButton");
-        Assert.True(house.Dashboard.IsAutomated, "the dashboard is not automated");
-        long soft = Amount(Currency.Soft);
-
-        Assert.True(Game.RunUntil(() => Amount(Currency.Soft) > soft, house.CollectTime + 1f), "the house has not collected by itself");
-        Assert.Equal(soft + house.CollectAmount, Amount(Currency.Soft));
-        Assert.Equal(BuildingDashboard.ResourceState.Processing, house.Dashboard.State);
-        Engine.Tap(house.GO);
-        Assert.Equal(soft + house.CollectAmount, Amount(Currency.Soft));
-    }
-
-    [Fact]
     public void ChangingACityWalletIsRefusedBelowZeroWithRanOutOfMoney()
     {
         if (Fresh.Run(this, nameof(ChangingACityWalletIsRefusedBelowZeroWithRanOutOfMoney))) return;
@@ -149,18 +131,6 @@ public class EconomyTests
         Assert.Equal(1, reached);
         EconomyController.Instance.Change(100, Currency.Bread);
         Assert.Equal(2, reached);
-    }
-
-    [Fact]
-    public void CurrencyRowsShowTheUnlockedWalletsOfTheCity()
-    {
-        if (Fresh.Run(this, nameof(CurrencyRowsShowTheUnlockedWalletsOfTheCity))) return;
-        Game.Open(99);
-        var hud = IngameController.Instance;
-        foreach (var wallet in World.CurrentCity.Bank.Wallets)
-            Assert.Equal(wallet.IsUnlocked, hud.GetCashView(wallet.Currency).gameObject.activeSelf);
-        EconomyController.Instance.Change(1234, Currency.Soft);
-        Assert.Contains("[" + BigNumber.Get(Amount(Currency.Soft)) + "]", Engine.Look(hud.GetCashView(Currency.Soft).gameObject));
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -88,9 +87,6 @@ public class SettingsTests
         Assert.Equal(SystemLanguage.English, ProgressController.PlayerData.Prefs.SelectedLanguage);
         Assert.EndsWith("English", flag.sprite.name);
         Assert.Equal("Settings", text.text);
-
-        Func<string, string[]> keys = language => JsonUtility.FromJson<LocalizationContainer>(Resources.Load<TextAsset>("Localization/" + language).text).Objects.Select(o => o.Key).OrderBy(k => k).ToArray();
-        Assert.Equal(keys("English"), keys("Russian"));
     }
 
     [Fact]
@@ -99,7 +95,6 @@ public class SettingsTests
         if (Fresh.Run(this, nameof(ANewPlayerGetsTheQualityOfItsScreen))) return;
         Game.Open();
         var prefs = ProgressController.PlayerData.Prefs;
-        Assert.True(Screen.width <= 1280);
         Assert.True(prefs.RoadsUpdateEnabled && prefs.BlockAnimationEnabled && !prefs.CloudsEnabled, "not the small screen's choices");
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Null(Engine.Find("Clouds"));

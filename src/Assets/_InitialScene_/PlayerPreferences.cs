@@ -1,6 +1,7 @@
 [System.Serializable]
 public class PlayerPreferences
 {
+    public bool SoundsEnabled;
     public bool SoundOff;
     public bool MusicOff;
     public bool NotificationsEnabled;
