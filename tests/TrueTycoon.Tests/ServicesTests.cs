@@ -79,10 +79,11 @@ public class ServicesTests
     public void TheSubscriptionIsOfferedOnALaterSessionOncePerSuggestionTime()
     {
         if (Fresh.Run(this, nameof(TheSubscriptionIsOfferedOnALaterSessionOncePerSuggestionTime))) return;
+        long before = DateTime.Now.Ticks;
         Open(data => data.SessionId = 1);
         Assert.Equal(WindowName.Subscription, UiController.CurrentWindow.Name);
         Assert.Contains(Settings.Data.TransferSpeedBoost.ToString(), ((SubscriptionScreenView)UiController.CurrentWindow.View).ItemText.text);
-        Assert.Equal(TimeService.Now.Ticks, ProgressController.PlayerData.LastSubscriptionShowDate, TimeSpan.TicksPerSecond);
+        Assert.InRange(ProgressController.PlayerData.LastSubscriptionShowDate, before, TimeService.Now.Ticks);
         Game.Tap("SubscriptionScreen/CloseButton");
 
         var offer = UnityEngine.Object.FindObjectOfType<SubscriptionController>();
@@ -134,7 +135,6 @@ public class ServicesTests
         Open(data => { }, "{\"ID\":0,\"Name\":\"Pineville\",\"IsUnlocked\":true,\"Buildings\":[{\"Type\":0,\"Currency\":0,\"BlockPositions\":[{\"x\":4.0,\"y\":1.0,\"z\":4.0}]}]}");
         Game.Tap("AutomateButton");
         Game.Tap("AutomationScreen/AdsButton");
-        Engine.Run(Settings.Data.SaveDataTime);
         Engine.Pause();
 
         var scheduled = NotificationManager.Scheduled;

@@ -1,3 +1,4 @@
+using System;
 using Transfer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,6 +43,7 @@ public class TransferTests
         Assert.Equal(TransferStates.SetupTo, Transfers.State);
         Game.Tap("Node0");
         Assert.Equal(TransferStates.SetupFrom, Transfers.State);
+        Assert.Contains("[" + Localization.GetString("GlobalMap.Transfer.Hint.Text.1") + "]", Engine.Look(Engine.Find("TransferHint")));
         Game.Tap("Node0");
         Game.Tap("Node1");
         Assert.Equal(TransferStates.SetupAmount, Transfers.State);
@@ -204,8 +206,9 @@ public class TransferTests
         var folder = OpenMapWithTwoCities();
         Send(0.5f);
         long left = Soft(0).Amount;
+        long quit = DateTime.Now.Ticks;
         Engine.Quit();
-        Game.Restart(folder, 10f, typeof(TransferTests), nameof(ResumedTransferGoesOn), folder, left);
+        Game.Restart(folder, 10f, typeof(TransferTests), nameof(ResumedTransferGoesOn), folder, left, quit);
     }
 
     static void ResumedTransferGoesOn(object[] args)
@@ -213,7 +216,8 @@ public class TransferTests
         long left = (long)args[1];
         Assert.Equal(TransferStates.Processing, Transfers.State);
         Assert.Equal(left, Soft(0).Amount);
-        Assert.InRange(CurrentTime(), 50f - 10f - 2f, 50f - 10f);
+        double real = (DateTime.Now - new DateTime((long)args[2])).TotalSeconds;
+        Assert.InRange(CurrentTime(), 50f - 10f - real - Time.time - 2f, 50f - 10f);
         Game.Tap("GlobalMapButton");
         Game.Tap("TransferButton");
         var marker = Engine.Find("Marker");
