@@ -26,7 +26,7 @@ public static class IngameTutorial
         var market = DragNDrop<IsAMarketBlock>("DragNDrop (Market)", StructureTypes.Market, Currency.Soft);
         market.gameObject.AddComponent<PathModifier>();
         market.Features.Add(FeatureType.MarketScreen);
-        Collect("CollectCurrency (ForBakery)", Currency.Soft, 500);
+        Collect("CollectCurrency (ForBakery)", Currency.Soft, 0).gameObject.AddComponent<CollectAmountReplacer>().Spec = Currency.Bread;
         Tap3D("TapOn3DTarget (Market)", TapOn3DTargetModel.ObjectTypes.Market);
         UpgradeSpec("UpgradeSpec (Bakery)", Currency.Bread);
         Message("Message (Specialization)", "Specialization", FeatureType.BuildingScreen);
@@ -34,7 +34,7 @@ public static class IngameTutorial
         SetSpec("SetSpecialization (Bakery)", Currency.Bread);
         Step<WaitForEventModel>("WaitForEvent (SpecializationAssigned)").EventName = "SpecializationAssigned";
         Collect("CollectCurrency (Bread)", Currency.Bread, 10);
-        Collect("CollectCurrency (ForFloors)", Currency.Soft, 3500);
+        Collect("CollectCurrency (ForFloors)", Currency.Soft, 2000);
         Message("Message (MakeBuildingHigher) PV", "MakeBuildingHigher");
         Tap("TapOnTarget (OpenItems)", canvas.Find("Hud/ObjectItem").gameObject);
         Tap("TapOnTarget (BakeryItem)", canvas.Find("Hud/ObjectItem/RadialBar/Item_Bread").gameObject);
