@@ -50,11 +50,12 @@ public static class Program
                     Engine.MoveTo(go);
                 break;
             case "slide":
-                var slider = Found(arg?.Split(' ')[0]);
+                var nameValue = (arg ?? "").Split(' ');
+                var slider = Found(nameValue[0]);
                 try
                 {
                     if (slider != null)
-                        Engine.Slide(slider, Number(arg.Split(' ')[1]));
+                        Engine.Slide(slider, Number(nameValue[1]));
                 }
                 catch (InvalidOperationException e)
                 {
@@ -102,11 +103,13 @@ public static class Program
     static Vector3? Position(string arg)
     {
         var xyz = (arg ?? "").Split(' ');
-        float x, y, z;
-        if (xyz.Length != 3 || !float.TryParse(xyz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
-            || !float.TryParse(xyz[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y) || !float.TryParse(xyz[2], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
-            return null;
-        return new Vector3(x, y, z);
+        var values = new float[3];
+        for (int i = 0; i < values.Length; i++)
+        {
+            if (xyz.Length != values.Length || !float.TryParse(xyz[i], NumberStyles.Float, CultureInfo.InvariantCulture, out values[i]))
+                return null;
+        }
+        return new Vector3(values[0], values[1], values[2]);
     }
 
     static float Number(string s)

@@ -102,10 +102,7 @@ namespace UnityEngine
         public static void Press(GameObject go)
         {
             CheckTarget(go);
-            if (IsUI(go))
-                PressAt(UIScreenPoint(go), go);
-            else
-                Press(go.transform.position);
+            PressAt(ScreenPoint(go), IsUI(go) ? go : null);
         }
 
         // The pointer goes down at the screen point of a world position and is held.
@@ -131,7 +128,7 @@ namespace UnityEngine
         public static void MoveTo(GameObject go)
         {
             CheckTarget(go);
-            MoveToScreen(IsUI(go) ? UIScreenPoint(go) : WorldScreenPoint(go.transform.position));
+            MoveToScreen(ScreenPoint(go));
         }
 
         static void MoveToScreen(Vector3 to)
@@ -270,6 +267,8 @@ namespace UnityEngine
         // UI: a RectTransform, a Canvas above, or a pointer handler (EventTrigger, Button, Toggle...) on the object.
         static bool IsUI(GameObject go) =>
             go.transform is RectTransform || go.GetComponentInParent<Canvas>() != null || go.GetComponent<IEventSystemHandler>() != null;
+
+        static Vector3 ScreenPoint(GameObject go) => IsUI(go) ? UIScreenPoint(go) : WorldScreenPoint(go.transform.position);
 
         static Vector3 UIScreenPoint(GameObject go)
         {
