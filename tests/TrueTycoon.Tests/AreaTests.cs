@@ -106,7 +106,7 @@ public class AreaTests
     {
         var area = World.CurrentCity.Areas[0].Model;
         Assert.Equal(TimeState.Proceccing, area.TimeState);
-        float real = (float)(DateTime.Now - new DateTime((long)args[1])).TotalSeconds;
+        float real = Game.Since(new DateTime((long)args[1]));
         Assert.InRange(area.CurrentTime, (float)args[0] - 20f - real - Time.time - 1f, (float)args[0] - 20f);
         Assert.Contains("Area0\n    AreaButton [" + SecondsToString.GetShortString(area.CurrentTime, 2) + "]", Engine.Look(Engine.Find("AreaEntrances")));
         AssertGround(area, false);

@@ -94,7 +94,7 @@ public class AutomationTests
         float left = Automation.Timer.GetCurrentTime();
         Engine.Away(Hour);
         Engine.Resume();
-        float real = Since(paused);
+        float real = Game.Since(paused);
         Assert.InRange(bank.SoftAmount - soft, (long)(wallet.Revenue * (Hour * factor)), (long)(wallet.Revenue * ((Hour + real) * factor)) + wallet.Revenue);
         Assert.InRange(Automation.Timer.GetCurrentTime(), left - Hour - real - 1f, left - Hour);
         Assert.InRange(bank.CurrentAutomationTime, left - Hour - real - 1f, left - Hour);
@@ -118,7 +118,7 @@ public class AutomationTests
         soft = bank.SoftAmount;
         Engine.Away(10 * Hour);
         Engine.Resume();
-        real = Since(paused);
+        real = Game.Since(paused);
         Assert.InRange(bank.SoftAmount - soft, (long)(wallet.Revenue * (10 * Hour * factor)), (long)(wallet.Revenue * ((10 * Hour + real) * factor)) + wallet.Revenue);
     }
 
@@ -141,7 +141,7 @@ public class AutomationTests
 
     static void WelcomeBack(object[] args)
     {
-        float left = (float)args[0] - 2 * Hour, real = Since(new DateTime((long)args[1]));
+        float left = (float)args[0] - 2 * Hour, real = Game.Since(new DateTime((long)args[1]));
         var bank = World.CurrentCity.Bank;
         Assert.True(bank.AutomatedSelf && BuildController.HouseBuildingList[0].Dashboard.IsAutomated);
         Assert.InRange(Automation.Timer.GetCurrentTime(), left - real - Time.time - 1f, left);
@@ -162,12 +162,6 @@ public class AutomationTests
         Assert.Equal(TimeService.Today, new DateTime(bank.LastDailyDoubleDate).Date);
         Game.Tap("DailyDoubleScreen/ConfirmButton");
         Assert.Equal(WindowName.Subscription, UiController.CurrentWindow.Name);
-    }
-
-    // The real seconds since `start`: the device clock moves on with them between a save and a later read.
-    static float Since(DateTime start)
-    {
-        return (float)(DateTime.Now - start).TotalSeconds;
     }
 
     static AutomationController Automation

@@ -142,6 +142,12 @@ public static class Game
         Engine.Tap(go);
     }
 
+    // The real seconds since `start`: the device clock moves on with them between a save and a later read.
+    public static float Since(DateTime start)
+    {
+        return (float)(DateTime.Now - start).TotalSeconds;
+    }
+
     // Runs frames until the condition holds or the time is over; tells whether it held.
     public static bool RunUntil(Func<bool> condition, float maxSeconds)
     {

@@ -80,7 +80,7 @@ public class SavingTests
         Engine.Resume();
         Events.OnApplicationFocusIn.Unsubscribe(onFocusIn);
 
-        Assert.InRange(away.TotalSeconds, 3600.0, 3600.0 + (DateTime.Now - paused).TotalSeconds);
+        Assert.InRange(away.TotalSeconds, 3600.0, 3600.0 + Game.Since(paused));
         Assert.NotSame(sessionData, ProgressController.PlayerData);
         Assert.Equal(sessionData.SessionId + 1, ProgressController.PlayerData.SessionId);
         Assert.Empty(NotificationManager.Scheduled);

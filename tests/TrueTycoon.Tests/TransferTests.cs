@@ -216,7 +216,7 @@ public class TransferTests
         long left = (long)args[1];
         Assert.Equal(TransferStates.Processing, Transfers.State);
         Assert.Equal(left, Soft(0).Amount);
-        double real = (DateTime.Now - new DateTime((long)args[2])).TotalSeconds;
+        float real = Game.Since(new DateTime((long)args[2]));
         Assert.InRange(CurrentTime(), 50f - 10f - real - Time.time - 2f, 50f - 10f);
         Game.Tap("GlobalMapButton");
         Game.Tap("TransferButton");
