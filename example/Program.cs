@@ -52,10 +52,11 @@ public static class Program
             case "slide":
                 var nameValue = (arg ?? "").Split(' ');
                 var slider = Found(nameValue[0]);
+                var value = Number(nameValue.Length > 1 ? nameValue[1] : null);
                 try
                 {
-                    if (slider != null)
-                        Engine.Slide(slider, Number(nameValue[1]));
+                    if (slider != null && value.HasValue)
+                        Engine.Slide(slider, value.Value);
                 }
                 catch (InvalidOperationException e)
                 {
@@ -66,10 +67,14 @@ public static class Program
                 Engine.Release();
                 break;
             case "wait":
-                Engine.Run(Number(arg));
+                var seconds = Number(arg);
+                if (seconds.HasValue)
+                    Engine.Run(seconds.Value);
                 break;
             case "away":
-                Engine.Away(Number(arg));
+                seconds = Number(arg);
+                if (seconds.HasValue)
+                    Engine.Away(seconds.Value);
                 break;
             case "look":
                 var root = arg == null ? null : Found(arg);
@@ -112,8 +117,12 @@ public static class Program
         return new Vector3(values[0], values[1], values[2]);
     }
 
-    static float Number(string s)
+    static float? Number(string s)
     {
-        return float.Parse(s, CultureInfo.InvariantCulture);
+        float value;
+        if (float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
+            return value;
+        Console.WriteLine("> not a number " + s);
+        return null;
     }
 }

@@ -13,7 +13,7 @@ using Xunit;
 // play session of Unity. A test begins with `if (Fresh.Run(this, nameof(Test))) return;`.
 public static class Fresh
 {
-    static readonly string[] Own = { "TrueTycoon", "UnityEngine", "TrueTycoon.Tests", "Newtonsoft.Json" };
+    static readonly string[] Own = { "TrueTycoon", "UnityEngine", "TrueTycoon.Tests", "Newtonsoft.Json", "TrueTycoon.Host" };
 
     public static bool Run(object test, string method)
     {
