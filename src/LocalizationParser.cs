@@ -9,7 +9,7 @@ public class LocalizationParser
 
     public void ImportLanguages(string input)
     {
-        string[] split = input.Split(new string[] {"},"}, StringSplitOptions.None);
+        string[] split = input.TrimEnd(']', '}', ' ', '\r', '\n', '\t').Split(new string[] {"},"}, StringSplitOptions.None);
 
         List<SystemLanguage> languages = getLanguagesList(split[0]);
         foreach (var lang in languages)
@@ -28,7 +28,7 @@ public class LocalizationParser
                         localizedObject.Key = keyValuesDevided[1].Replace("\"", string.Empty).Trim();
                     }
 
-                    if (keyValuesDevided[0].Contains(lang.ToString()))
+                    if (keyValuesDevided[0].EndsWith("\"" + lang))
                     {
                         localizedObject.Value = keyValuesDevided[1].Replace("\"", string.Empty).Trim();
                     }

@@ -128,4 +128,33 @@ public class SettingsTests
         Assert.Null(sound.PopupOpeningSource.clip);
         Assert.Equal(volume, music.volume, 3);
     }
+
+    [Fact]
+    public void TheDeveloperToolsLogToFileImportLocalizationAndSaveSettingsWithoutLosingAnything()
+    {
+        if (Fresh.Run(this, nameof(TheDeveloperToolsLogToFileImportLocalizationAndSaveSettingsWithoutLosingAnything))) return;
+        var saveFolder = Game.Open(99);
+        Settings.Data.LogToConsole = Settings.Data.LogToFile = true;
+        Deb.Log("a note");
+        Assert.Contains("a note", Engine.Look(Engine.Find("DebugConsoleController")));
+
+        var folder = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(saveFolder, "Project")).FullName);
+        try
+        {
+            Directory.CreateDirectory("Assets/[2]Content/Resources/Localization");
+            Directory.CreateDirectory("Assets/[2]Content/Resources/PermanentData/Settings/SerializedAssets");
+            new LocalizationParser().ImportLanguages("[{\"Key\":\"Common.Buy\", \"English\":\"Buy\", \"Russian\":\"Купить\"},{\"Key\":\"Common.Watch\", \"English\":\"Watch\", \"Russian\":\"Смотреть\"}]");
+            var russian = JsonUtility.FromJson<LocalizationContainer>(File.ReadAllText("Assets/[2]Content/Resources/Localization/Russian.json")).Objects;
+            Assert.Equal(new[] { "Common.Buy:Купить", "Common.Watch:Смотреть" }, russian.Select(o => o.Key + ":" + o.Value));
+
+            Settings.Data.SaveLoFile();
+            Settings.Data.SaveLoFile();
+            Assert.Equal(2, Directory.GetFiles("Assets/[2]Content/Resources/PermanentData/Settings/SerializedAssets").Length);
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(folder);
+        }
+    }
 }

@@ -85,7 +85,7 @@ public class SettingsData : ScriptableObject
 	[EditorButton("Save To File", "")]
 	public void SaveLoFile()
 	{
-		string[] files = Directory.GetFiles("Assets/[2]Content/Resources/PermanentData/Settings/", "*.txt");
+		string[] files = Directory.GetFiles("Assets/[2]Content/Resources/PermanentData/Settings/SerializedAssets/", "*.txt");
 
 		int maxIndex = 0;
 

@@ -51,7 +51,7 @@ public class DebugConsoleController : MonoBehaviour
         {
             WriteToConsole(logString);
         }
-        if (Settings.Data.LogToFile)
+        if (log != null)
         {
             log.Append(logString).Append(Environment.NewLine);
         }
