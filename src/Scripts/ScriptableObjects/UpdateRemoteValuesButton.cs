@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class UpdateRemotesButton : MonoBehaviour
+public class UpdateRemoteValuesButton : MonoBehaviour
 {
     private Button button;
 
