@@ -17,8 +17,15 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            if (!Command(line.Trim()))
-                return;
+            try
+            {
+                if (!Command(line.Trim()))
+                    return;
+            }
+            catch (InvalidOperationException e)
+            {
+                Console.WriteLine("> " + e.Message);
+            }
         }
         Engine.Quit();
     }
@@ -53,15 +60,8 @@ public static class Program
                 var nameValue = (arg ?? "").Split(' ');
                 var slider = Found(nameValue[0]);
                 var value = Number(nameValue.Length > 1 ? nameValue[1] : null);
-                try
-                {
-                    if (slider != null && value.HasValue)
-                        Engine.Slide(slider, value.Value);
-                }
-                catch (InvalidOperationException e)
-                {
-                    Console.WriteLine("> " + e.Message);
-                }
+                if (slider != null && value.HasValue)
+                    Engine.Slide(slider, value.Value);
                 break;
             case "release":
                 Engine.Release();
