@@ -61,6 +61,14 @@ public class EconomyTests
         Assert.True(economy.TransferImmediately(new Cash(claySoft, Currency.Soft), clayville, pineville));
         Assert.Equal(new[] { 0, claySoft }, new[] { clayville.Bank.SoftAmount, Amount(Currency.Soft) });
         Assert.Equal(2, ranOut);
+
+        Action onThrow = () => { throw new InvalidOperationException(); };
+        Events.RanOutOfMoney.Subscribe(onThrow);
+        Assert.Throws<InvalidOperationException>(() => economy.Change(-1, Currency.Bread));
+        Events.RanOutOfMoney.Unsubscribe(onThrow);
+        Assert.False(economy.Sub(new List<Cash> { new Cash(claySoft, Currency.Soft), new Cash(1, Currency.Bread) }));
+        Assert.Equal(claySoft, Amount(Currency.Soft));
+        Assert.Equal(4, ranOut);
     }
 
     [Fact]
@@ -108,6 +116,16 @@ public class EconomyTests
         Assert.Equal(700, stonehill.Bank.SoftAmount);
         Assert.True(EconomyController.Instance.ChangeGlobal(-500, Currency.Soft));
         Assert.Equal(new long[] { 0, 0 }, new[] { pineville.Bank.SoftAmount, clayville.Bank.SoftAmount });
+
+        Assert.True(EconomyController.Instance.ChangeGlobal(300, Currency.Soft));
+        EconomyController.Instance.ResetGlobal(Currency.Soft);
+        global.Change(-1);
+        global.Substruct(1);
+        Assert.Equal(new long[] { 0, 0, 0 }, new[] { global.Amount, pineville.Bank.SoftAmount, clayville.Bank.SoftAmount });
+        pineville.Bank.SoftAmount = 100;
+        clayville.Bank.SoftAmount = 200;
+        global.Substruct(10);
+        Assert.Equal(new long[] { 97, 193 }, new[] { pineville.Bank.SoftAmount, clayville.Bank.SoftAmount });
     }
 
     [Fact]

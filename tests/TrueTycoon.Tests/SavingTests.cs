@@ -88,6 +88,20 @@ public class SavingTests
         Assert.Single(BuildController.HouseBuildingList);
     }
 
+    [Fact]
+    public void ABlankPlayerSaveIsReadAsANewPlayerAtStartAndOnResume()
+    {
+        if (Fresh.Run(this, nameof(ABlankPlayerSaveIsReadAsANewPlayerAtStartAndOnResume))) return;
+        string player = Path.Combine(Game.Open(null, folder => File.WriteAllText(Path.Combine(folder, "PlayerData.txt"), "")), "PlayerData.txt");
+        Assert.Equal(0, ProgressController.PlayerData.Tutorial.StepID);
+
+        var sessionData = ProgressController.PlayerData;
+        Engine.Pause();
+        File.WriteAllText(player, "");
+        Engine.Resume();
+        Assert.NotSame(sessionData, ProgressController.PlayerData);
+    }
+
     // Starts the game over a save of a returning player past the tutorial, last in that city, with a saved Clayville;
     // launched from that notification (or from the launcher).
     static string Open(string lastCity, string clayville, NotifData openedFrom)

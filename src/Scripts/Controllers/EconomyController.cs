@@ -117,9 +117,9 @@ public class EconomyController : Singleton<EconomyController>
 	{
 		Change(cashes,true);
 	}
-	public void Sub(List<Cash> cashes)
+	public bool Sub(List<Cash> cashes)
 	{
-		Change(cashes,false);
+		return Change(cashes,false);
 	}
 	public bool Change(List<Cash> cashes,bool operateType)
 	{
@@ -128,6 +128,7 @@ public class EconomyController : Singleton<EconomyController>
 		{
 			if (!Change(cash.Amount * sign, cash.Currency)) 
 			{
+				Change(cashes.GetRange(0, cashes.IndexOf(cash)), !operateType);
 				return false;
 			}
 		}

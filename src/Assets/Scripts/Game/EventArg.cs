@@ -61,12 +61,17 @@ namespace GameEvents
             callbacksToRemove.ForEach(p => callbacks.Remove(p));
             callbacksToRemove.Clear();
 
-            for (int i = 0; i < callbacks.Count; i++)
+            try
             {
-                callbacks[i](parameters);
+                for (int i = 0; i < callbacks.Count; i++)
+                {
+                    callbacks[i](parameters);
+                }
             }
-
-            isPublishing = false;
+            finally
+            {
+                isPublishing = false;
+            }
         }
     }
 }

@@ -90,15 +90,16 @@ public class GlobalWallet : ICash
             internalPocket = 0;
 
             long RelativeSummWalletAmount = 0;
+            long accumulatedAmount = 0;
             for (int i = 0; i < subWallets.Length; i++)
             {
                 RelativeSummWalletAmount += subWallets[i].Amount;
             }
 
-            for (int i = 0; i < subWallets.Length; i++)
+            for (int i = 0; i < subWallets.Length && RelativeSummWalletAmount != 0; i++)
             {
-                var currentWalletRatio = (float)subWallets[i].Amount / RelativeSummWalletAmount;
-                var portionFromDiff = (long)(diff * currentWalletRatio);
+                var portionFromDiff = (long)((decimal)diff * (accumulatedAmount + subWallets[i].Amount) / RelativeSummWalletAmount) - (long)((decimal)diff * accumulatedAmount / RelativeSummWalletAmount);
+                accumulatedAmount += subWallets[i].Amount;
                 subWallets[i].Amount -= portionFromDiff;
             }
         }
@@ -131,7 +132,7 @@ public class GlobalWallet : ICash
                     RelativeSummWalletAmount += subWallets[i].Amount;
                 }
 
-                for (int i = 0; i < subWallets.Length; i++)
+                for (int i = 0; i < subWallets.Length && RelativeSummWalletAmount != 0; i++)
                 {
                     var currentWalletRatio = (float)subWallets[i].Amount / RelativeSummWalletAmount;
 
@@ -160,5 +161,6 @@ public class GlobalWallet : ICash
         {
             subWallets[i].Amount = 0;
         }
+        internalPocket = 0;
     }
 }

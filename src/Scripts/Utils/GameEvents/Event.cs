@@ -54,12 +54,17 @@ namespace GameEvents {
 			callbacksToRemove.ForEach(p => callbacks.Remove(p));
 			callbacksToRemove.Clear();
 
-			for(int i = 0; i < callbacks.Count; i++) 
+			try
 			{
-				callbacks[i].Invoke();
+				for(int i = 0; i < callbacks.Count; i++) 
+				{
+					callbacks[i].Invoke();
+				}
 			}
-
-			isPublishing = false;
+			finally
+			{
+				isPublishing = false;
+			}
 		}
 	}
 }

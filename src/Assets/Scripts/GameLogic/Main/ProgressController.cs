@@ -339,7 +339,7 @@ public partial class ProgressController : Singleton<ProgressController>
         {
             var encrypted = File.ReadAllText(playerDataPath);
             var json = CryptographyService.Decrypt(encrypted);
-            result = JsonUtility.FromJson<PlayerData>(json);
+            result = JsonUtility.FromJson<PlayerData>(json) ?? GetInitialPlayerData();
         }
         catch (Exception e)
         {
