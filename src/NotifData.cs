@@ -7,7 +7,8 @@ public class NotifData
     public string GUID;
     public int ID;
     public string Body;
-    public TimeSpan Delay;
+    [SerializeField] private long delayTicks;
+    public TimeSpan Delay { get { return new TimeSpan(delayTicks); } set { delayTicks = value.Ticks; } }
     public NotifType Type;
     public int EnterID;
 

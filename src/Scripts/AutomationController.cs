@@ -27,6 +27,7 @@ public class AutomationController : MonoBehaviour {
     }
 
     private void OnDestroy() {
+        Events.AutomationInfinityApplied.Unsubscribe(OnAutomationInfinityApplied);
         Dispose();
     }
 

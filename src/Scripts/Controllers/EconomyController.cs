@@ -215,7 +215,9 @@ public class EconomyController : Singleton<EconomyController>
 		if(wallet.Amount+amount >= 0)
 		{
 			wallet.Change(amount);
-			Events.CashAmountChanged(currency).Publish();
+			if (displayView) {
+				Events.CashAmountChanged(currency).Publish();
+			}
 			return true;
 		}
 		else

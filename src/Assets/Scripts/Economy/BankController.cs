@@ -51,7 +51,7 @@ public class BankController : MonoBehaviour
             {
                 if (timeSpan > model.CurrentAutomationTime)
                 {
-                    AwayTime = model.CurrentAutomationTime;                    
+                    AwayTime = ProgressController.PlayerData.PlayerBonuses.IsAutomated ? timeSpan : model.CurrentAutomationTime;
                     model.Automated = false;
                 }
                 else

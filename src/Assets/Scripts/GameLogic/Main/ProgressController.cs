@@ -408,7 +408,7 @@ public partial class ProgressController : Singleton<ProgressController>
         get
         {
             var today = TimeService.Today;
-            var installDate = new DateTime(playerData.InstallDate);
+            var installDate = new DateTime(PlayerData.InstallDate);
             return (today - installDate).Days;
         }
     }
