@@ -72,6 +72,7 @@ public class Graph
     {
         startNode = Nodes[startIndex];
         endNode = Nodes[endIndex];
+        successfulBranches.Clear();
 
         var firstPath = new Path(startNode);
         uncompletedBranches.Add(firstPath);
@@ -82,6 +83,7 @@ public class Graph
         while (uncompletedBranches.Count > 0)
         {
             debugCounter++;
+            debugCounterForArray = 0;
             Debug.Log("debugCounter is " + debugCounter);
 
             for (int j = 0; j < uncompletedBranches.Count; j++)
@@ -112,15 +114,10 @@ public class Graph
             successfulBranches.ForEach(p => uncompletedBranches.Remove(p));
 
             Debug.Log("uncompletedBranches.Count is " + uncompletedBranches.Count);
-
-            if (debugCounter > 10)
-            {
-                break;
-            }
         }
 
 
-        float minWeight = successfulBranches[0].Weight;
+        float minWeight = float.MaxValue;
 
         foreach (var brunch in successfulBranches)
         {
@@ -175,6 +172,7 @@ public class Graph
         }
         else
         {
+            var original = new Path(path);
             for (int i = 0; i < currentNode.Links.Count; i++)
             {
                 if (!path.TracedLinks.Contains(currentNode.Links[i]))
@@ -186,25 +184,29 @@ public class Graph
 
                     Debug.Log("nextNode is " + nextNode.Index);
 
-                    if (i == 0)
+                    if (currentPath == null)
                     {
                         currentPath = path;
                         currentPath.AddNode(nextNode);
+                        if (currentPath.CurrentNode == endNode)
+                        {
+                            successfulBranches.Add(currentPath);
+                        }
                     }
                     else
                     {
-                        var newPath = new Path(path);
+                        var newPath = new Path(original);
                         currentPath = newPath;
                         currentPath.AddNode(nextNode);
                         setPathState(currentPath);
                     }
                     currentPath.TracedLinks.Add(currentNode.Links[i]);
                 }
-                else
-                {
-                    Debug.Log("EmptyBranches.Add(currentPath");
-                    EmptyBranches.Add(currentPath);
-                }
+            }
+            if (currentPath == null)
+            {
+                Debug.Log("EmptyBranches.Add(path)");
+                EmptyBranches.Add(path);
             }
         }
     }

@@ -76,7 +76,7 @@ namespace WeightedGraph
             {
                 float weight = 0;
 
-                foreach (var node in Nodes)
+                for (var node = Nodes.First; node != null; node = node.Next)
                 {
                     if (GetFrontLinkBy(node) != null)
                     {
@@ -88,15 +88,16 @@ namespace WeightedGraph
             }
         }
 
-        public Link GetFrontLinkBy(Node node)
+        public Link GetFrontLinkBy(LinkedListNode<Node> listNode)
         {
-            if (Nodes.Find(node) == Nodes.Last)
+            var node = listNode.Value;
+            if (listNode == Nodes.Last)
             {
                 return null;
             }
             else
             {
-                var frontNode = Nodes.Find(node).Next.Value;
+                var frontNode = listNode.Next.Value;
 
                 int frontNodeIndex = frontNode.Index;
 
