@@ -295,6 +295,19 @@ public class BuildingTests
     }
 
     [Fact]
+    public void AGroundBlockInsideACrossBlendHasNoBasement()
+    {
+        if (Fresh.Run(this, nameof(AGroundBlockInsideACrossBlendHasNoBasement))) return;
+        Game.Open(99);
+        EconomyController.Instance.Change(100000, Currency.Soft);
+        foreach (var cell in new[] { new Vector2Int(6, 7), new Vector2Int(7, 6), new Vector2Int(6, 6), new Vector2Int(7, 5), new Vector2Int(5, 6), new Vector2Int(6, 5) })
+            Drag(cell.x, 0.5f, cell.y);
+        var block = BlockAt(6, 1, 6);
+        Assert.Equal(Block.RelationType.XBlend_OneSided_4, block.Relation);
+        Assert.DoesNotContain(block.decore, d => d.name.Contains("Basemant_Singleton"));
+    }
+
+    [Fact]
     public void AfterARefusedMergeBothBuildingsCanStillBeBuiltOn()
     {
         if (Fresh.Run(this, nameof(AfterARefusedMergeBothBuildingsCanStillBeBuiltOn))) return;

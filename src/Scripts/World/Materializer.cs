@@ -634,6 +634,7 @@ public abstract class Materializer
             case Block.RelationType.XBlend_OneSided_1:
             case Block.RelationType.XBlend_OneSided_2:
             case Block.RelationType.XBlend_OneSided_3:
+            case Block.RelationType.XBlend_OneSided_4:
                 return "Empty";
             case Block.RelationType.Inner:
                 return "Empty";
@@ -947,7 +948,7 @@ public abstract class Materializer
 
         parentGO.transform.rotation = Quaternion.Euler(getAngleBy(wallside));
 
-        foreach (Transform child in parentGO.transform)
+        foreach (Transform child in Util.GetChildList(parentGO.transform))
         {
             child.SetParent(parentBlock.GO.transform);
         }
