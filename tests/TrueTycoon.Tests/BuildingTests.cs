@@ -416,6 +416,31 @@ public class BuildingTests
     }
 
     [Fact]
+    public void AWideDecorationDraggedByItsSecondCellMovesWithIt()
+    {
+        if (Fresh.Run(this, nameof(AWideDecorationDraggedByItsSecondCellMovesWithIt))) return;
+        Game.Open(99);
+        SP.Get<DecorationsModel>().Get("Lamp").Cells.Add(new Vector3Int(0, 0, -1));
+        Engine.Press(Engine.Find("ObjectItem"));
+        BuildController.selectedItemType = StructureTypes.Decoration;
+        Engine.MoveTo(new Vector3(7, 0.5f, 7));
+        Engine.Release();
+        Engine.Run(0.2f);
+        var second = SP.Get<Grid>().Get(new Vector3Int(7, 1, 6));
+        Assert.IsType<Decoration>(second.Structure);
+
+        Engine.Press(second.GO);
+        Engine.Run(1f);
+        Assert.Same(second, BuildController.Instance.CurrentCell);
+        Engine.MoveTo(new Vector3(7, 0.5f, 4));
+        Engine.Release();
+        Engine.Run(0.2f);
+        Assert.Same(second, SP.Get<Grid>().Get(new Vector3Int(7, 1, 4)));
+        Assert.Equal(new Vector3(7, 1, 5), Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Decore_Lamp")).position);
+        Assert.Equal(new Vector3(7, 1, 4), second.GO.transform.position);
+    }
+
+    [Fact]
     public void SpawningForACallerBuildsAOneBlockHouseOnAFreeCellNearTheCamera()
     {
         if (Fresh.Run(this, nameof(SpawningForACallerBuildsAOneBlockHouseOnAFreeCellNearTheCamera))) return;

@@ -72,18 +72,26 @@ public class Decoration : Structure
 
 	public override bool OnGrab(Cell cell)
 	{
+		foreach (var c in Cells)
+		{
+			c.Buildmode = true;
+		}
 		return true;
 	}
 
 	public override void OnMove(Cell cell, Vector3Int Pos, Licence licence)
 	{
-		viewGO.transform.position = Pos;
+		viewGO.transform.position += Pos - cell.Pos;
 
 		var offset = Pos - cell.Pos;
 		foreach (var c in Cells)
 		{
 			SP.Get<Grid>().Move(c.Pos, c.Pos + offset);
 			c.Pos += offset;
+		}
+		foreach (var c in Cells)
+		{
+			SP.Get<Grid>()[c.Pos.x, c.Pos.y, c.Pos.z] = c;
 		}
 	}
 	
