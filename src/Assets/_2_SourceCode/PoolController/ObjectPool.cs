@@ -47,6 +47,7 @@ public class ObjectPool
             GameObject GO = Objects.Pop();
             Object.Destroy(GO);
         }
+        Object.Destroy(SampleGO);
     }
 
     public GameObject GetObject() 

@@ -78,7 +78,7 @@ public class PoolController : MonoBehaviour
             list += element;
             list += ",";
         }
-        list = list.Remove(list.Length - 1, 1);
+        list = list.TrimEnd(',');
 
         XmlDocument xmlDoc = new XmlDocument();
         XmlNode rootNode = xmlDoc.CreateElement("CitiesPrefabs");
@@ -107,7 +107,7 @@ public class PoolController : MonoBehaviour
             return result;
         }
 
-        return null;
+        return new List<string>();
     }
 
     List<string> parseString(string input) 
@@ -173,7 +173,10 @@ public class PoolController : MonoBehaviour
             {
                 newObjectPool = new ObjectPool(prefabPath);
             }
-            catch { }
+            catch (System.Exception e)
+            {
+                Debug.LogException(e);
+            }
 
             try
             {
@@ -187,7 +190,8 @@ public class PoolController : MonoBehaviour
     {
         foreach (string prefabPath in CurrentPrefabList)
         {
-            PoolTable[prefabPath].clearThisPool();
+            if (PoolTable[prefabPath] != null)
+                PoolTable[prefabPath].clearThisPool();
         }
 
         PoolTable.Clear();
