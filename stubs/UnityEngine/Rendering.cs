@@ -59,6 +59,24 @@ namespace UnityEngine
             get => (Vector3[])m_Vertices.Clone();
             set => m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone();
         }
+
+        int[] m_Triangles = new int[0];
+
+        public int[] triangles
+        {
+            get => (int[])m_Triangles.Clone();
+            set => m_Triangles = value == null ? new int[0] : (int[])value.Clone();
+        }
+
+        Vector2[] m_Uv = new Vector2[0];
+
+        public Vector2[] uv
+        {
+            get => (Vector2[])m_Uv.Clone();
+            set => m_Uv = value == null ? new Vector2[0] : (Vector2[])value.Clone();
+        }
+
+        public void RecalculateNormals() { }
     }
 
     public class MeshFilter : Component

@@ -27,18 +27,23 @@ public static class MeshTools
         for (int i = 0; i < groups.Count; i++)
         {
             var vertices = new List<Vector3>();
+            var triangles = new List<int>();
+            var uv = new List<Vector2>();
             foreach (var filter in groups[i])
             {
                 var meshVertices = filter.mesh.vertices;
                 if (vertices.Count > 0 && vertices.Count + meshVertices.Length > MaxVerticesInChunk)
                 {
-                    chunks.Add(createChunk(batchContainer, materials[i], vertices));
+                    chunks.Add(createChunk(batchContainer, materials[i], vertices, triangles, uv));
                     vertices = new List<Vector3>();
+                    triangles = new List<int>();
+                    uv = new List<Vector2>();
                 }
+                addFaces(triangles, uv, filter.mesh, vertices.Count);
                 addVertices(vertices, meshVertices, filter.transform, batchContainer.transform);
             }
             if (vertices.Count > 0)
-                chunks.Add(createChunk(batchContainer, materials[i], vertices));
+                chunks.Add(createChunk(batchContainer, materials[i], vertices, triangles, uv));
         }
 
         return chunks.ToArray();
@@ -47,10 +52,13 @@ public static class MeshTools
     public static GameObject BatchOld(GameObject root, bool hideSources)
     {
         var vertices = new List<Vector3>();
+        var triangles = new List<int>();
+        var uv = new List<Vector2>();
         Material material = null;
         foreach (var filter in root.GetComponentsInChildren<MeshFilter>())
         {
             if (filter.mesh == null) continue;
+            addFaces(triangles, uv, filter.mesh, vertices.Count);
             addVertices(vertices, filter.mesh.vertices, filter.transform, root.transform);
 
             var renderer = filter.GetComponent<MeshRenderer>();
@@ -63,19 +71,35 @@ public static class MeshTools
         if (rootFilter == null) rootFilter = root.AddComponent<MeshFilter>();
         var rootRenderer = root.GetComponent<MeshRenderer>();
         if (rootRenderer == null) rootRenderer = root.AddComponent<MeshRenderer>();
-        rootFilter.mesh = new Mesh { name = root.name, vertices = vertices.ToArray() };
+        rootFilter.mesh = createMesh(root.name, vertices, triangles, uv);
         rootRenderer.sharedMaterial = material;
         rootRenderer.enabled = true;
         return root;
     }
 
-    private static GameObject createChunk(GameObject batchContainer, Material material, List<Vector3> vertices)
+    private static GameObject createChunk(GameObject batchContainer, Material material, List<Vector3> vertices, List<int> triangles, List<Vector2> uv)
     {
         var chunk = new GameObject("Chunk");
         chunk.transform.SetParent(batchContainer.transform, false);
-        chunk.AddComponent<MeshFilter>().mesh = new Mesh { name = chunk.name, vertices = vertices.ToArray() };
+        chunk.AddComponent<MeshFilter>().mesh = createMesh(chunk.name, vertices, triangles, uv);
         chunk.AddComponent<MeshRenderer>().sharedMaterial = material;
         return chunk;
+    }
+
+    private static Mesh createMesh(string name, List<Vector3> vertices, List<int> triangles, List<Vector2> uv)
+    {
+        var mesh = new Mesh { name = name, vertices = vertices.ToArray(), uv = uv.ToArray(), triangles = triangles.ToArray() };
+        mesh.RecalculateNormals();
+        return mesh;
+    }
+
+    private static void addFaces(List<int> triangles, List<Vector2> uv, Mesh mesh, int offset)
+    {
+        foreach (var index in mesh.triangles)
+            triangles.Add(index + offset);
+        var meshUv = mesh.uv;
+        var count = mesh.vertices.Length;
+        uv.AddRange(meshUv.Length == count ? meshUv : new Vector2[count]);
     }
 
     private static void addVertices(List<Vector3> result, Vector3[] vertices, Transform from, Transform to)
