@@ -20,10 +20,10 @@ public class Grid {
 
       if (index > cells.Length - 1) {
         LogWarningFormat("Out of Blocks Bounds: {0}. Last Index is {1}", index, cells.Length - 1);
-        return cells[cells.Length - 1];
+        return null;
       } else if (index < 0) {
         LogWarningFormat("Index is less than zero. {0}.", index);
-        return cells[0];
+        return null;
       }
 
       return cells[index];

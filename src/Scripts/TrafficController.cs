@@ -66,7 +66,7 @@ public class TrafficController : MonoBehaviour
 		this.Waypoints.AddRange(this.NewWayPoints);
 		this.NewWayPoints.Clear();
 		this.peopleCount = Math.Min(BuildController.HouseBuildingList.Count * 3, 25);
-		for (int i = 0; i < this.peopleCount; i++)
+		for (int i = this.People.Count; i < this.peopleCount; i++)
 		{
 			this.SpawnMan();
 		}

@@ -89,7 +89,7 @@ public class CityThumbnailController : MonoBehaviour {
 	}
 
 	void Update() {
-		if (Input.GetKey("a"))
+		if (Debug.isDebugBuild && Input.GetKey("a"))
 			view.Display(false);
 
 	}

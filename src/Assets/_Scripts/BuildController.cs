@@ -791,7 +791,7 @@ public class BuildController : Singleton.Singleton<BuildController>
                 continue;
             }
         }
-        return center + new Vector3Int(maxRadius, 1, maxRadius);
+        return new Vector3Int(center.x + maxRadius, 1, center.z + maxRadius);
     }
 
     public Vector3 GetPositionForMarket()
