@@ -295,6 +295,19 @@ public class BuildingTests
     }
 
     [Fact]
+    public void AGroundBlockInsideACrossBlendHasNoBasement()
+    {
+        if (Fresh.Run(this, nameof(AGroundBlockInsideACrossBlendHasNoBasement))) return;
+        Game.Open(99);
+        EconomyController.Instance.Change(100000, Currency.Soft);
+        foreach (var cell in new[] { new Vector2Int(6, 7), new Vector2Int(7, 6), new Vector2Int(6, 6), new Vector2Int(7, 5), new Vector2Int(5, 6), new Vector2Int(6, 5) })
+            Drag(cell.x, 0.5f, cell.y);
+        var block = BlockAt(6, 1, 6);
+        Assert.Equal(Block.RelationType.XBlend_OneSided_4, block.Relation);
+        Assert.DoesNotContain(block.decore, d => d.name.Contains("Basemant_Singleton"));
+    }
+
+    [Fact]
     public void AfterARefusedMergeBothBuildingsCanStillBeBuiltOn()
     {
         if (Fresh.Run(this, nameof(AfterARefusedMergeBothBuildingsCanStillBeBuiltOn))) return;
@@ -400,6 +413,31 @@ public class BuildingTests
         Assert.Equal(State.build, StateController.CurrentState);
         Assert.Equal(new Vector3Int(5, 1, 5), BuildController.Instance.CurrentCell.Pos);
         Engine.Release();
+    }
+
+    [Fact]
+    public void AWideDecorationDraggedByItsSecondCellMovesWithIt()
+    {
+        if (Fresh.Run(this, nameof(AWideDecorationDraggedByItsSecondCellMovesWithIt))) return;
+        Game.Open(99);
+        SP.Get<DecorationsModel>().Get("Lamp").Cells.Add(new Vector3Int(0, 0, -1));
+        Engine.Press(Engine.Find("ObjectItem"));
+        BuildController.selectedItemType = StructureTypes.Decoration;
+        Engine.MoveTo(new Vector3(7, 0.5f, 7));
+        Engine.Release();
+        Engine.Run(0.2f);
+        var second = SP.Get<Grid>().Get(new Vector3Int(7, 1, 6));
+        Assert.IsType<Decoration>(second.Structure);
+
+        Engine.Press(second.GO);
+        Engine.Run(1f);
+        Assert.Same(second, BuildController.Instance.CurrentCell);
+        Engine.MoveTo(new Vector3(7, 0.5f, 4));
+        Engine.Release();
+        Engine.Run(0.2f);
+        Assert.Same(second, SP.Get<Grid>().Get(new Vector3Int(7, 1, 4)));
+        Assert.Equal(new Vector3(7, 1, 5), Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Decore_Lamp")).position);
+        Assert.Equal(new Vector3(7, 1, 4), second.GO.transform.position);
     }
 
     [Fact]
