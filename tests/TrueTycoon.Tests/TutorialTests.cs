@@ -202,9 +202,9 @@ public class TutorialTests
     }
 
     [Fact]
-    public void TheSendStepTopsUpAnEmptySourceCity()
+    public void TheSendStepTopsUpAnEmptySourceCityAndAQuickClaimEndsTheClaimStep()
     {
-        if (Fresh.Run(this, nameof(TheSendStepTopsUpAnEmptySourceCity))) return;
+        if (Fresh.Run(this, nameof(TheSendStepTopsUpAnEmptySourceCityAndAQuickClaimEndsTheClaimStep))) return;
         OpenAt("BuyCity (Clayville)", 0);
         EconomyController.Instance.Add(new Cash(2000 - World.CurrentCity.Bank.SoftAmount, Currency.Soft));
         EconomyController.Instance.Add(new Cash(100, Currency.Bread));
@@ -222,6 +222,16 @@ public class TutorialTests
         PlayTo("MakeTransfer (Send) (CV)");
         Assert.Equal(5, pineville.Amount);
         Assert.Equal(before, clayville.Amount);
+
+        PlayTo("MakeTransfer (Claim) (CV)");
+        var marker = Engine.Find("TransferLayer/Marker");
+        Assert.True(Game.RunUntil(() => Pointed() == marker, 1f));
+        Game.Tap("GlobalMapScreen/CloseButton");
+        Assert.True(Game.RunUntil(() => Pointed() == Engine.Find("TransferButton"), 1f));
+        Game.Tap("TransferButton");
+        Engine.Tap(marker);
+        Assert.Equal(Transfer.TransferStates.Idle, TransferController.Instance.State);
+        Assert.True(Game.RunUntil(() => Step.name != "MakeTransfer (Claim) (CV)", 2f), "the claim step does not end");
     }
 
     [Fact]
@@ -300,6 +310,9 @@ public class TutorialTests
     {
         if (Fresh.Run(this, nameof(TheBuildMoreHintComesAfterSkipsAndIsLearnedByBuilding))) return;
         Game.Open();
+        PlayTo("CollectCurrency (Soft)");
+        HintController.Instance.IsEnabled = false;
+        HintController.Instance.IsEnabled = true;
         PlayTo("CollectCurrency (ForMarket)");
         string hint = Localization.GetString("Character.Speach.Hint.1.Text");
         for (int i = 0; i <= Settings.Data.SkipsToWarn && !Engine.Look().Contains(hint); i++)
@@ -320,6 +333,21 @@ public class TutorialTests
             EconomyController.Instance.Add(new Cash(1, Currency.Soft));
         Assert.DoesNotContain(hint, Engine.Look());
         Assert.True(Running("CollectCurrency (ForMarket)"));
+    }
+
+    [Fact]
+    public void AHintLearnedWhileHintsAreOnIsKeptAndTurningHintsOffThenStopsIt()
+    {
+        if (Fresh.Run(this, nameof(AHintLearnedWhileHintsAreOnIsKeptAndTurningHintsOffThenStopsIt))) return;
+        Game.Open();
+        PlayTo("CollectCurrency (Soft)");
+        HintModel.Instance.Add(HintType.PlaceNewBlocks);
+        HintController.Instance.IsEnabled = false;
+        PlayTo("CollectCurrency (ForMarket)");
+        for (int i = 0; i <= Settings.Data.SkipsToWarn; i++)
+            EconomyController.Instance.Add(new Cash(1, Currency.Soft));
+        Assert.DoesNotContain(Localization.GetString("Character.Speach.Hint.1.Text"), Engine.Look());
+        Assert.Contains(HintType.PlaceNewBlocks, ProgressController.PlayerData.LearnedHints);
     }
 
     [Fact]
@@ -350,6 +378,12 @@ public class TutorialTests
             var c = Controller;
             return c == null || c.IsCompleted() ? null : (StepModel)typeof(StepController).GetField("baseModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
         }
+    }
+
+    static GameObject Pointed()
+    {
+        var arrow = Engine.Find("Arrow(Clone)");
+        return arrow == null ? null : arrow.transform.parent.gameObject;
     }
 
     static bool Ready(Building house)

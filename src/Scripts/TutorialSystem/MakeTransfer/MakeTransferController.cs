@@ -10,6 +10,8 @@ public class MakeTransferController : StepController
 
     private GameObject currentTarget;
 
+    private Transfer.TransferStates currentState;
+
     public override void StartStep(StepModel stepModel)
     {
         model = stepModel as MakeTransferModel;
@@ -26,9 +28,10 @@ public class MakeTransferController : StepController
 
         var link = GetLink(state);
 
-        if (link != currentTarget)
+        if (link != currentTarget || state != currentState)
         {
             currentTarget = link;
+            currentState = state;
             handleState(state);
         }
     }

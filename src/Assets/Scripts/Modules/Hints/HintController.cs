@@ -26,7 +26,7 @@ public class HintController : Singleton.Singleton<HintController>
         }
         set
         {
-            if (ProgressController.PlayerData.LearnedHints.Contains(HintType.PlaceNewBlocks))
+            if (value && ProgressController.PlayerData.LearnedHints.Contains(HintType.PlaceNewBlocks))
 
                 return;
 
@@ -108,6 +108,7 @@ public class HintController : Singleton.Singleton<HintController>
         Events.CollectCurrencyStepStarted.Unsubscribe(onCollectCurrencyStepStarted);
         Events.TutorialStepCompleted.Unsubscribe(onTutorialStepSucceed);
         Events.CashAmountChanged(currency).Unsubscribe(onCashAmountChanged);
+        isInitialized = false;
     }
 
     private void OnDestroy()

@@ -33,7 +33,7 @@ public class HintModel : Singleton.Singleton<HintModel>
 
     public void Add(HintType hint)
     {
-        learnedHints.Add(hint);
+        LearnedHints.Add(hint);
     }
 
     #endregion
