@@ -35,6 +35,24 @@ public class ServicesTests
     }
 
     [Fact]
+    public void ATimerWithoutCallbacksTakesChangesOfItsTimeAndEndsAtZero()
+    {
+        if (Fresh.Run(this, nameof(ATimerWithoutCallbacksTakesChangesOfItsTimeAndEndsAtZero))) return;
+        Game.Start();
+        int errors = 0;
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) errors++; };
+        var timer = TimerService.New;
+        timer.Initialize(10f);
+        timer.ChangeTime(5f);
+        Assert.Equal(15f, timer.GetCurrentTime());
+        timer.ReduceTime(5f, 0.5f);
+        Engine.Run(1f);
+        Assert.Equal(0, errors);
+        Engine.Run(10f);
+        Assert.True(timer == null, "the timer does not end at zero");
+    }
+
+    [Fact]
     public void PaidPurchasesGrantPermanentAutomationAndThePremiumBonuses()
     {
         if (Fresh.Run(this, nameof(PaidPurchasesGrantPermanentAutomationAndThePremiumBonuses))) return;

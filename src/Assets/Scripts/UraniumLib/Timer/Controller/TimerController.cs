@@ -18,7 +18,7 @@ public class TimerController : MonoBehaviour
         LeanTween.value(gameObject, currentTime, currentTime - reduceTime, duration).setOnUpdate((float time) =>
         {
             currentTime = time;
-            onTick(currentTime);
+            onTick?.Invoke(currentTime);
         });
     }
 
@@ -138,6 +138,11 @@ public class TimerController : MonoBehaviour
         Destroy(this);
     }
 
+    void OnDestroy()
+    {
+        Events.OnApplicationFocusIn.Unsubscribe(onFocusBack);
+    }
+
     public TimerController SetOnTick(Action<float> onTick = null) // for using in initializer (preferable, for tutorial)
     {
         this.onTick = onTick;
@@ -182,7 +187,7 @@ public class TimerController : MonoBehaviour
     public TimerController ChangeTime(float time) // for using in initializer (preferable)
     {
         currentTime += time;
-        onTick(currentTime);
+        onTick?.Invoke(currentTime);
         return this;
     }
 
@@ -246,18 +251,15 @@ public class TimerController : MonoBehaviour
 
     void Release()
     {
-        if (onRelease != null)
+        if (isCycled)
         {
-            if (isCycled)
-            {
-                onRelease();
-                currentTime = releaseTime;
-            }
-            else
-            {
-                onRelease();
-                Dispose();
-            }
+            onRelease?.Invoke();
+            currentTime = releaseTime;
+        }
+        else
+        {
+            onRelease?.Invoke();
+            Dispose();
         }
     }
 }

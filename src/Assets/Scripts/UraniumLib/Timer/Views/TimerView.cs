@@ -57,7 +57,7 @@ public class TimerView : MonoBehaviour
     {
         var newValue = SecondsToString.GetShortString(currentValue);
 
-        if (newValue != cachedValue)
+        if (newValue != meshCounterField.text)
         {
             Util.Bounce(meshCounterField.gameObject);
         }
