@@ -12,6 +12,7 @@ public static class PreloaderScene
 
         var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
         canvas.layer = LayerMask.NameToLayer("UI");
+        canvas.GetComponent<CanvasScaler>().uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
         canvas.GetComponent<CanvasScaler>().referenceResolution = ReferenceResolution;
         canvas.transform.position = new Vector3(ReferenceResolution.x / 2f, ReferenceResolution.y / 2f, 0f);
 

@@ -154,6 +154,9 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
+
+        public ScaleMode uiScaleMode { get; set; }
         public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
     }
 

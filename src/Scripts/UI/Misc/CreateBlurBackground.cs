@@ -46,6 +46,7 @@ public class CreateBlurBackground : MonoBehaviour
         texture.Apply();
 
         RenderTexture.active = null;
+        Destroy(renderTexture);
         
         this.texture = texture;
         return texture;
@@ -54,10 +55,17 @@ public class CreateBlurBackground : MonoBehaviour
     public void ActivateBluredImage(bool withUI = false)
     {
         background.gameObject.SetActive(true);
+        if (texture != null)
+        {
+            Destroy(background.sprite);
+            Destroy(texture);
+        }
         Texture2D blur = CreateTexture(mainCamera);
         if (withUI)
         {
             AddOverlay(blur, CreateTexture(uiCamera));
+            Destroy(texture);
+            texture = blur;
         }
         
         var sprite = Sprite.Create(blur, 
