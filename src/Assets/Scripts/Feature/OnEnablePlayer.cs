@@ -25,7 +25,7 @@ public class OnEnablePlayer : MonoBehaviour
 
 	void AnimatorPlay()
 	{
-        if (input != null)
+        if (!string.IsNullOrEmpty(input))
 		{
 			animator.Play(input);
 		}

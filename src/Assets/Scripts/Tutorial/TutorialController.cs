@@ -128,6 +128,8 @@ public class TutorialController : Singleton<TutorialController>
             switch (handeResult)
             {
                 case Tutorial.HandleResult.SkipStep:
+                    if (IsLast(currentStep))
+                        return;
                     MoveNext();
                     ResolveStep(currentStep);
                     return;
@@ -248,6 +250,8 @@ public class TutorialController : Singleton<TutorialController>
 
 	private void handleStepException(Exception ex)
     {
+        if (IsFirst(currentStep))
+            return;
         moveBack();
         ResolveStep(currentStep);
     }

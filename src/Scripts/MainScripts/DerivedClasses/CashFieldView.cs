@@ -6,7 +6,7 @@ public class CashFieldView : MonoBehaviour
     public Text priceField;
     public Image tapeImage;
     static Color32 GreenTransp = new Color32(38, 144, 34, 255);
-    static Color32 RedTransp = new Color(189f, 0f, 0f, 255f);
+    static Color32 RedTransp = new Color32(189, 0, 0, 255);
 
     public void UpdateField(long value, bool isAvailable)
     {

@@ -28,7 +28,7 @@ public class Switch : UIBehaviour, IPointerClickHandler
     {
         get
         {
-            if (_images == null)
+            if (_images == null || _images.Length == 0)
             {
                 _images = GetImages();
             }

@@ -20,6 +20,11 @@ public class ProcessingController : MonoBehaviour
     {
         Events.ProcessingStarted.Unsubscribe(onStarted);
         Events.ProcessingEnded.Unsubscribe(onEnded);
+
+        Events.RequestFailedDueAdProviderTroubles.Unsubscribe(onRequestFailedDueAdProviderTroubles);
+        Events.RequestFailedDueConnectionTrouble.Unsubscribe(onRequestFailedDueConnectionTrouble);
+
+        Events.RequestTimeIsOut.Unsubscribe(onRequestTimeIsOut);
     }
 
 

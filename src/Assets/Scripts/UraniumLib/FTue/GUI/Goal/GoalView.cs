@@ -73,7 +73,7 @@ public class GoalView : MonoBehaviour
     {
         Action handler = () =>
         {
-            StopCoroutine(nameof(PlayAndWaitForEnd));
+            StopAllCoroutines();
             StartCoroutine(PlayAndWaitForEnd(animName, mayCompleteStep));
         };
 

@@ -13,6 +13,7 @@ public class ProgressTypeGoalView : GoalBaseView, IUpgradable
     public virtual void Initialize(string textContent, long maxProgressStage)
     {
         maxProgressStageCached = maxProgressStage;
+        previousFillAmount = 0;
         displayTextField(textContent); 
 
         ProgressBarIMG.fillAmount = 0;

@@ -16,6 +16,7 @@ public class TapOnTargetView : MonoBehaviour
 	[SerializeField]
 	private GameObject HandTemplate;
 	GameObject target;
+	EventTrigger trigger;
 	Transform targetParent;
 	GameObject _pointerGO;
 	GameObject pointerGO
@@ -34,6 +35,8 @@ public class TapOnTargetView : MonoBehaviour
 	{
 		Display(false);
 		onClick = null;
+		if (trigger != null)
+			Destroy(trigger);
 	}
 	private Action OnClick
 	{
@@ -53,7 +56,7 @@ public class TapOnTargetView : MonoBehaviour
 		}
 		else
 		{
-			var trigger = target.AddComponent<EventTrigger>();
+			var trigger = this.trigger = target.AddComponent<EventTrigger>();
 			AddEventTriggerListener(trigger, EventTriggerType.PointerClick, a =>
 				{
 					if (onClick != null)
