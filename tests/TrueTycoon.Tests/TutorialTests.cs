@@ -187,11 +187,11 @@ public class TutorialTests
         var taps = new List<string>();
         for (int i = 0; i < 10 && !Running("Message (Cool) (CV)"); i++)
         {
-            var arrow = Engine.Find("Arrow(Clone)");
-            if (arrow != null)
+            var pointed = Pointed();
+            if (pointed != null)
             {
-                taps.Add(arrow.transform.parent.name);
-                Engine.Tap(arrow.transform.parent.gameObject);
+                taps.Add(pointed.name);
+                Engine.Tap(pointed);
             }
             Engine.Run(1f);
         }
@@ -210,9 +210,9 @@ public class TutorialTests
         EconomyController.Instance.Add(new Cash(100, Currency.Bread));
         for (int i = 0; i < 15 && !Running("Message (Cool) (CV)"); i++)
         {
-            var arrow = Engine.Find("Arrow(Clone)");
-            if (arrow != null)
-                Engine.Tap(arrow.transform.parent.gameObject);
+            var pointed = Pointed();
+            if (pointed != null)
+                Engine.Tap(pointed);
             Engine.Run(1f);
         }
         var pineville = City.GetByID(0).Bank.GetWallet(Currency.Soft);
@@ -505,9 +505,9 @@ public class TutorialTests
         }
         else
         {
-            var arrow = Engine.Find("Arrow(Clone)");
-            if (arrow != null)
-                Engine.Tap(arrow.transform.parent.gameObject);
+            var pointed = Pointed();
+            if (pointed != null)
+                Engine.Tap(pointed);
         }
     }
 }
