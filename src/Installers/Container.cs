@@ -29,7 +29,7 @@ public class Container
 
     public void Bind<T>(T instance)
     {
-        if ((object)instance == null)
+        if (instance == null)
         {
             Debug.LogWarning("Bind<" + typeof(T).Name + "> got no instance");
             return;

@@ -40,7 +40,7 @@ public class Block : Cell {
     EmptyBlock = 
       Util.instantiate(
         "Prefabs/Objects/UiObjects/HelperObjects/EmptyBlock", 
-        (Vector3)Pos, 
+        Pos, 
         Rot
       );
     EmptyBlock.SetActive(false);
@@ -103,7 +103,7 @@ public class Block : Cell {
     else           directionVal = -1;
 
     if (isBlockFloatable)
-      GO.transform.position += Vector3.up * distance * (float)directionVal;
+      GO.transform.position += Vector3.up * distance * directionVal;
   }
 
   public override void Draw() {

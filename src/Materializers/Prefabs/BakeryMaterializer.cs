@@ -14,7 +14,7 @@ public class BakeryMaterializer : Materializer
 		DrawDoor ();
 		drawFirstFloorAssets (1, 0, 25);
 		DrawRoof (false);
-		var angle = ((int)Relation == (int)Block.RelationType.Singleton) ? 90f : 0f;
+		var angle = (Relation == Block.RelationType.Singleton) ? 90f : 0f;
 		DrawChimney (false, angle);
 		DrawRevement ();
 		DrawWindows (0, 0, 25);
@@ -32,7 +32,7 @@ public class BakeryMaterializer : Materializer
 	override protected string GetRoofName ()
 	{
 		var roofName = base.GetRoofName ();
-		if ((int)Relation == (int)Block.RelationType.Singleton) {
+		if (Relation == Block.RelationType.Singleton) {
 			return "Roof_Singleton_Arched";
 		} else {
 			return roofName;
