@@ -169,7 +169,7 @@ public class PushNotificationFabric
         return commonText;
     }
 
-    private NotifData GetNotification(int id, string body, TimeSpan delay, NotifType type, int cityID = -1)
+    private NotifData GetNotification(int id, string body, TimeSpan delay, NotifType type, int cityID = NotifData.EnterIDEmpty)
     {
         return new NotifData(id, body, delay, type, cityID);
     }
