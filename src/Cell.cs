@@ -73,11 +73,11 @@ public class Cell : ICell
 
 	private void setAccessCubeColor(bool value)
 	{
-		string str;
-        if (value)  str = "Access_mat_Allow" ;
-        else str = "Access_mat_Forb";
+		string materialName;
+        if (value)  materialName = "Access_mat_Allow" ;
+        else materialName = "Access_mat_Forb";
 
-		Material mat = Resources.Load ("Graphics/Materials/3D_Ui_Materials/" + str, typeof(Material)) as Material;
+		Material mat = Resources.Load ("Graphics/Materials/3D_Ui_Materials/" + materialName, typeof(Material)) as Material;
 		AccesCubeGO.GetComponent<Renderer> ().sharedMaterial = mat;
 
 	}

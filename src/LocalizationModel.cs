@@ -57,7 +57,7 @@ public class LocalizationModel
         assets.ToList().ForEach(x => { Resources.UnloadAsset(x); });
 
         // Getting a Saved language
-        SystemLanguage result = prefs.SelectedLanguage;
-        Languages.Current = Languages.Contains(result) ? result : DefaultLanguage;
+        SystemLanguage savedLanguage = prefs.SelectedLanguage;
+        Languages.Current = Languages.Contains(savedLanguage) ? savedLanguage : DefaultLanguage;
     }
 }

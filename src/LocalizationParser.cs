@@ -54,9 +54,9 @@ public class LocalizationParser
         {
             try
             {
-                SystemLanguage ls =
+                SystemLanguage language =
                     (SystemLanguage) Enum.Parse(typeof(SystemLanguage), lang, true);
-                res.Add(ls);
+                res.Add(language);
             }
             catch
             {

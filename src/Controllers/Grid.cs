@@ -61,9 +61,9 @@ public class Grid {
   }
   
   public Grid Move(Vector3Int from, Vector3Int to) {
-    var temp = this[from.x, from.y, from.z];
+    var cell = this[from.x, from.y, from.z];
     this[from.x, from.y, from.z] = null;
-    this[to.x, to.y, to.z] = temp;
+    this[to.x, to.y, to.z] = cell;
     return this;
   }
   

@@ -53,9 +53,9 @@ public static class IngameTutorial
         area.CityID = 0;
         Message("Message (Let'sCollectForCity)", "LetsCollectForCity", FeatureType.GlobalScreen);
         Step<BuyCityModel>("BuyCity (Clayville)").To = 1;
-        var go = Step<GoToCityModel>("GoToCity (Clayville)");
-        go.To = 1;
-        go.Worldwide = true;
+        var goToCity = Step<GoToCityModel>("GoToCity (Clayville)");
+        goToCity.To = 1;
+        goToCity.Worldwide = true;
 
         steps = City(1);
         Message("Message (Cool) (CV)", "Cool");
