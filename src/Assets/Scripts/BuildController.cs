@@ -342,7 +342,7 @@ public class BuildController : Singleton.Singleton<BuildController>
             cachedPos = currentPos;
             if (!CellSelected)
             {
-                СreateNewCell(currentPos);
+                CreateNewCell(currentPos);
             }
             else
             {
@@ -658,7 +658,7 @@ public class BuildController : Singleton.Singleton<BuildController>
     /// <summary>
     /// СОЗДАТЬ НОВЫЙ ДОМ В ПОЗИЦИИ
     /// </summary>
-    public void СreateNewCell(Vector3Int pos)
+    public void CreateNewCell(Vector3Int pos)
     {
         Debug.Log("CreateNewCell");
 
