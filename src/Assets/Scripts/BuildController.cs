@@ -91,9 +91,9 @@ public class BuildController : Singleton.Singleton<BuildController>
     public RaycastHit levelHit;
     public RaycastHit HitOnGround;
 
-    private int AreaLayerMask;
-    private int InputAggregatorMask;
-    private int IgnoreRaycastCustomMask;
+    private int AreaLayer;
+    private int InputAggregatorLayer;
+    private int IgnoreRaycastCustomLayer;
     private int compositeMask;
 
 
@@ -183,10 +183,10 @@ public class BuildController : Singleton.Singleton<BuildController>
         // CELL MANAGING METHODS
         currentHoldTime = 0;
 
-        AreaLayerMask = LayerMask.NameToLayer("Ground");
-        InputAggregatorMask = LayerMask.NameToLayer("InputAggregator");
-        IgnoreRaycastCustomMask = LayerMask.NameToLayer("IgnoreRayCastCustom");
-        compositeMask = ~(1 << InputAggregatorMask | 1 << IgnoreRaycastCustomMask | 1 << LayerMask.NameToLayer("Ignore Raycast"));
+        AreaLayer = LayerMask.NameToLayer("Ground");
+        InputAggregatorLayer = LayerMask.NameToLayer("InputAggregator");
+        IgnoreRaycastCustomLayer = LayerMask.NameToLayer("IgnoreRayCastCustom");
+        compositeMask = ~(1 << InputAggregatorLayer | 1 << IgnoreRaycastCustomLayer | 1 << LayerMask.NameToLayer("Ignore Raycast"));
 
         Events.BuildStateStarted.Subscribe(onBuildStateStarted);
         Events.BuildStateEnded.Subscribe(onBuildStateEnded);
@@ -538,7 +538,7 @@ public class BuildController : Singleton.Singleton<BuildController>
     {
         bool isHits = false;
         Ray cameraRay = mainCamera.ScreenPointToRay(Input.mousePosition);
-        if (Physics.Raycast(cameraRay, out HitOnGround, 100f, 1 << InputAggregatorMask))
+        if (Physics.Raycast(cameraRay, out HitOnGround, 100f, 1 << InputAggregatorLayer))
         {
             isHits = true;
         }
