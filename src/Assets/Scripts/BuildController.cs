@@ -295,7 +295,7 @@ public class BuildController : Singleton.Singleton<BuildController>
             case (StructureTypes.Decoration):
                 {
                     string prefabName = "Lamp";
-                    Decoration tempData = new Decoration(pos, prefabName);
+                    new Decoration(pos, prefabName);
                     return grid.Get(pos);
                 }
             default:
@@ -618,29 +618,25 @@ public class BuildController : Singleton.Singleton<BuildController>
 
     public Vector3Int GetPointerGridPos(RaycastHit hit)
     {
-        string hitTag = hit.transform.tag;
         Vector3 pos;
-        Transform obj = hit.transform;
-        if (obj.CompareTag("Ground"))
+        Transform hitTransform = hit.transform;
+        if (hitTransform.CompareTag("Ground"))
         {
             pos = hit.point + Vector3.up * GroundDetectionOffset;
         }
-        else if (obj.CompareTag("Block"))
+        else if (hitTransform.CompareTag("Block"))
         {
-            pos = obj.position + hit.normal;
+            pos = hitTransform.position + hit.normal;
         }
-        else if (obj.CompareTag("Roof"))
+        else if (hitTransform.CompareTag("Roof"))
         {
-            pos = obj.position;
+            pos = hitTransform.position;
         }
         else
         {
             pos = hit.point;
         }
-        Vector3Int gridPos = Vector3Int.RoundToInt(pos);
-
-
-        return gridPos;
+        return Vector3Int.RoundToInt(pos);
     }
 
     private bool isPlacedOnObstacle()
@@ -764,8 +760,8 @@ public class BuildController : Singleton.Singleton<BuildController>
                 return World.CurrentCity.AvailableCells[index];
             }
         }
-        int buiIndex = Rand.NextInSequence(0, World.CurrentCity.AvailableCells.Count - 1);
-        return World.CurrentCity.AvailableCells[buiIndex];
+        int fallbackIndex = Rand.NextInSequence(0, World.CurrentCity.AvailableCells.Count - 1);
+        return World.CurrentCity.AvailableCells[fallbackIndex];
     }
 
     public Vector3Int GetFreePosition(Vector3Int center, int maxRadius)
@@ -777,8 +773,7 @@ public class BuildController : Singleton.Singleton<BuildController>
             int minimumRadius = 2;
             int radius = Rand.NextInSequence(minimumRadius, maxRadius);
             Debug.Log(radius);
-            bool rand = Rand.NextBoolInSequence(50);
-            int sign = rand ? 1 : -1;
+            int sign = Rand.NextBoolInSequence(50) ? 1 : -1;
 
             pos = new Vector2Int(center.x + radius * sign, center.z + radius * (Rand.NextBoolInSequence(50) ? 1 : -1));
             Debug.Log(pos.x + " " + pos.y);
