@@ -47,8 +47,6 @@ public class TouchCamera : MonoBehaviour
             }
             else
             {
-                Vector2 screen = new Vector2(camera.pixelWidth, camera.pixelHeight);
-
                 Vector2[] newTouchPositions = {
                     Input.GetTouch(0).position,
                     Input.GetTouch(1).position
@@ -65,7 +63,7 @@ public class TouchCamera : MonoBehaviour
                             -1f,
                             1f
                         )
-                    ) / 0.017453292f,
+                    ) / Mathf.Deg2Rad,
                     0
                 ));
 
