@@ -46,7 +46,7 @@ public class RewardController : Singleton<RewardController>
             {
                 last = onComplete;
             }
-            StartCoroutine(giveResourceRewardIE(view.PieceCount, cash, (long)beforeAmount, from, dashboard, last));
+            StartCoroutine(giveResourceRewardIE(view.PieceCount, cash, beforeAmount, from, dashboard, last));
         }
     }
 
@@ -65,7 +65,7 @@ public class RewardController : Singleton<RewardController>
                 pieceAmount += pieceRemainder;
             count--;
             Debug.Log("set sashoboard value as" + (beforeAmount + (cash.Amount - pieceAmount * count)));
-            dashboard.UpdateField((long)(beforeAmount + (cash.Amount - pieceAmount * count)));
+            dashboard.UpdateField(beforeAmount + (cash.Amount - pieceAmount * count));
             if(count == 0 && onComplete != null)
             {
                 yield return new WaitForSeconds(view.FlowDuration);

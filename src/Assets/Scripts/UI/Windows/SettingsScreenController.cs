@@ -37,8 +37,8 @@ public class SettingsScreenController : WindowController
         if (isInitialized)
             return;
 
-        sView.QualitySlider.value = (float)prefs.QualityLevel;
-        sView.SensitivitySlider.value = (float)prefs.Sensitivity;
+        sView.QualitySlider.value = prefs.QualityLevel;
+        sView.SensitivitySlider.value = prefs.Sensitivity;
 
         sView.BlocksAnimatesToggle.isOn = prefs.BlockAnimationEnabled;
         sView.RoadsUpdatesToggle.isOn = prefs.RoadsUpdateEnabled;
