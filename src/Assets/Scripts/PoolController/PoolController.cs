@@ -43,9 +43,9 @@ public class PoolController : MonoBehaviour
     public List<string> GetCurrentPrefabList()
     {
         List<string> result = new List<string>(UiPrefabList);
-        List<string> countryFolder = GetCountryPrefabsFromXML(World.CurrentCountry);
+        List<string> countryPrefabs = GetCountryPrefabsFromXML(World.CurrentCountry);
 
-        result.AddRange(countryFolder);
+        result.AddRange(countryPrefabs);
 
         return result;
     }
@@ -95,16 +95,13 @@ public class PoolController : MonoBehaviour
 
     List<string> GetCountryPrefabsFromXML(Country country) 
     {
-        List<string> result = null;
         if (Resources.Load("PrefabsList/" + country.Name, typeof(TextAsset)))
         {
-            TextAsset myFile = new TextAsset();
-            myFile = Resources.Load("PrefabsList/" + country.Name, typeof(TextAsset)) as TextAsset;
+            TextAsset myFile = Resources.Load("PrefabsList/" + country.Name, typeof(TextAsset)) as TextAsset;
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(myFile.text);
-            result = parseString(xmlDoc.SelectSingleNode("//prefabs").InnerText);
-            return result;
+            return parseString(xmlDoc.SelectSingleNode("//prefabs").InnerText);
         }
 
         return new List<string>();
