@@ -6,7 +6,7 @@ public class SpecItem : UpgradableItem
       public Currency Specialization;
 
       private const float multiplier = 2.5f;
-      private const float bonusTypeA = 0.5f;
+      private const float profitBonusMultiplier = 0.5f;
 
       public SpecItem(Currency specialization, int step)
       {
@@ -56,7 +56,7 @@ public class SpecItem : UpgradableItem
 
       public override float GetBonusMultiplier()
       {
-        return bonusTypeA;
+        return profitBonusMultiplier;
       }
 
       public static int GetPrice(Currency spec, int step)
