@@ -70,8 +70,8 @@ public class RateUsScreenController : WindowController
 
     public void OnFeedbackButtonClick()
     {
-        AndroidJavaClass cls = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = cls.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
         AndroidJavaObject packageManager = activity.Call<AndroidJavaObject>("getPackageManager");
         AndroidJavaObject launchIntent = null;
