@@ -23,7 +23,7 @@ public class SharedPopupController : WindowController
         {
             if (view == null)
                 view = Instantiate(sharedPopupTemplate, SharedPopupRoot).GetComponent<SharedPopupView>();
-            return view as SharedPopupView;
+            return view;
         }
     }
     #endregion
