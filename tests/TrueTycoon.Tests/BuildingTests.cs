@@ -355,7 +355,7 @@ public class BuildingTests
             {
                 var road = BuildController.Roads[x, z];
                 bool ring = System.Math.Max(System.Math.Abs(x - 6), System.Math.Abs(z - 6)) == 2;
-                Assert.True(ring == road.flag && ring == (road.roadGO != null && road.roadGO.activeInHierarchy), "wrong road at " + x + "," + z);
+                Assert.True(ring == road.isRoad && ring == (road.roadGO != null && road.roadGO.activeInHierarchy), "wrong road at " + x + "," + z);
             }
         Assert.NotEmpty(TrafficController.Instance.Waypoints);
         Assert.Equal(3, TrafficController.Instance.People.Count);

@@ -36,7 +36,7 @@ public class Road
     public GameObject roadGO;
     private GameObject treeGO;
     public types type;
-    public bool flag;
+    public bool isRoad;
     public Road previousRoad;
     private Road ForwardRoad, BackRoad, LeftRoad, RightRoad,Diagonalright;
     public WayPoint Waypoint;
@@ -52,8 +52,8 @@ public class Road
         previousRoad = BuildController.Roads[x, z];
         BuildController.Roads[x, z] = this;
 
-        flag = getCurrentFlag();
-        flag = getResultFlag(previousRoad, this);
+        isRoad = getCurrentIsRoad();
+        isRoad = getResultIsRoad(previousRoad, this);
     }
 
     public static bool operator ==(Road m1, Road m2)
@@ -64,7 +64,7 @@ public class Road
         }
         if ((object)m1 == null)
             return false;
-        if ((object)m2 == null && m1.flag == false)
+        if ((object)m2 == null && m1.isRoad == false)
             return true;
 
         return m1.Equals(m2);
@@ -148,19 +148,19 @@ public class Road
         }
     }
 
-    bool getCurrentFlag()
+    bool getCurrentIsRoad()
     {
         return (Math.Abs(ParentBlock.X - x) <= 1 && Math.Abs(ParentBlock.Z - z) <= 1) ? false : true;
     }
 
-    bool getResultFlag(Road elder, Road current)
+    bool getResultIsRoad(Road elder, Road current)
     {
         if (elder != null)
         {
-            return (elder.flag == true && current.flag == true) ? false : true;
+            return (elder.isRoad == true && current.isRoad == true) ? false : true;
         }
 
-        return current.flag;
+        return current.isRoad;
     }
 
     types getRoadType()
