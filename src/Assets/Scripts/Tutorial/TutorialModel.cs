@@ -17,7 +17,7 @@ public class TutorialModel : Singleton<TutorialModel>
     public bool IsFirstFloorAllowed;
     public bool IsDragNDropEnabled;
     public bool IsMarketPlaceUnlocked;
-    private bool _value;
+    private bool isMarketBlockUnlocked;
     public bool IsBuildingScreenUnlocked;
     public bool IsItemSelectUnlocked;
     public bool IsGlobalMapUnlocked;
@@ -34,11 +34,11 @@ public class TutorialModel : Singleton<TutorialModel>
     {
         get
         {
-            return _value;
+            return isMarketBlockUnlocked;
         }
         set
         {
-            _value = value;
+            isMarketBlockUnlocked = value;
         }
     }
 
