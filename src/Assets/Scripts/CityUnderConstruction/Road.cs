@@ -123,16 +123,16 @@ public class Road
 
     public List<Road> GetRoadNeighbs()
     {
-        var l = new List<Road>();
+        var neighbours = new List<Road>();
         if (ForwardRoad != null)
-            l.Add(ForwardRoad);
+            neighbours.Add(ForwardRoad);
         if (BackRoad != null)
-            l.Add(BackRoad);
+            neighbours.Add(BackRoad);
         if (LeftRoad != null)
-            l.Add(LeftRoad);
+            neighbours.Add(LeftRoad);
         if (RightRoad != null)
-            l.Add(RightRoad);
-        return l;
+            neighbours.Add(RightRoad);
+        return neighbours;
     }
 
     private void drawTree()

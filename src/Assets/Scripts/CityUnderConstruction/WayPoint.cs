@@ -47,12 +47,12 @@ public class WayPoint
             var diff = new Vector3(currentRoad.x, 1, currentRoad.z) - new Vector3(X, Y, Z);
 
             Road lastRoad = BuildController.Roads[(int)(X + diff.x), (int)(Z + diff.z)];
-            float a = 0, b = 0;
+            float offsetX = 0, offsetZ = 0;
             while (lastRoad.Waypoint == null)
             {
-                a += (int)diff.x;
-                b += (int)diff.z;
-                lastRoad = BuildController.Roads[(int)(X + a), (int)(Z + b)];
+                offsetX += (int)diff.x;
+                offsetZ += (int)diff.z;
+                lastRoad = BuildController.Roads[(int)(X + offsetX), (int)(Z + offsetZ)];
             }
 
             var lastWayPoint = lastRoad.Waypoint;

@@ -13,19 +13,19 @@ public class GlobalBank
     {
         globalWalletsDict = new Dictionary<Currency, GlobalWallet>();
         
-        var List = ((Currency[])Enum.GetValues(typeof(Currency))).ToList();
-        List.RemoveAll(x => !Specialization.IsImplemented(x));
+        var currencies = ((Currency[])Enum.GetValues(typeof(Currency))).ToList();
+        currencies.RemoveAll(x => !Specialization.IsImplemented(x));
 
-        Wallets = new GlobalWallet[List.Count];
-        for (int i = 0; i < List.Count; i++)
+        Wallets = new GlobalWallet[currencies.Count];
+        for (int i = 0; i < currencies.Count; i++)
         {
 
-            if (!Specialization.IsImplemented(List[i]))
+            if (!Specialization.IsImplemented(currencies[i]))
             { 
                 continue;
             }
-            Wallets[i] = new GlobalWallet(List[i]);
-            globalWalletsDict.Add(List[i], Wallets[i]);
+            Wallets[i] = new GlobalWallet(currencies[i]);
+            globalWalletsDict.Add(currencies[i], Wallets[i]);
         }
     }
 

@@ -66,15 +66,15 @@ public class GlobalWallet : ICash
     {
         get
         {
-            var l = new List<Wallet>();
+            var wallets = new List<Wallet>();
             foreach (var city in Singleton.Singleton<World>.Instance.AllCities)
             {
                 if (city.IsUnlocked && city.Bank.ContainsWallet(Currency))
                 {
-                    l.Add(city.Bank.GetWallet(Currency));
+                    wallets.Add(city.Bank.GetWallet(Currency));
                 }
             }
-            return l.ToArray();
+            return wallets.ToArray();
         }
     }
 

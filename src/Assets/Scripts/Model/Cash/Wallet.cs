@@ -36,8 +36,8 @@ public class Wallet : ICash
     public long Amount
     {
         get {
-            long uaa;
-			return long.TryParse(CryptographyService.Decrypt(encryptedAmount),out uaa) ? uaa : 0 ;
+            long amount;
+			return long.TryParse(CryptographyService.Decrypt(encryptedAmount),out amount) ? amount : 0 ;
         }
         set
         {
