@@ -31,7 +31,7 @@ public partial class ProgressController : Singleton<ProgressController>
     private bool mayLoadAtAppFocus;
     
 
-    private string cityData;
+    private string cityDataPath;
     private bool hasCountryChanged;
 
     private float currentTime;
@@ -92,8 +92,8 @@ public partial class ProgressController : Singleton<ProgressController>
 
     public static void ClearData()
     {
-        var directory = Directory.GetFiles(rootPath);
-        foreach (var file in directory)
+        var files = Directory.GetFiles(rootPath);
+        foreach (var file in files)
         {
             if (File.Exists(file))
             {
@@ -211,11 +211,11 @@ public partial class ProgressController : Singleton<ProgressController>
     {
         int blocks = 0;
 
-        foreach (var item in World.Instance.AllCities)
+        foreach (var city in World.Instance.AllCities)
         {
-            foreach (var i in item.Buildings)
+            foreach (var building in city.Buildings)
             {
-                blocks += i.BlockPositions.Count;
+                blocks += building.BlockPositions.Count;
             }
         }
         return blocks;
@@ -278,28 +278,28 @@ public partial class ProgressController : Singleton<ProgressController>
         File.WriteAllText(playerDataPath, encrypted);
     }
 
-    private void save(PlayerData d)
+    private void save(PlayerData data)
     {
         var installDate = IsFirstRun ? TimeService.Today.Ticks : PlayerData.InstallDate;
-        d.LastOpenedCityName = World.CurrentCity.Name;
-        d.LastPlayDate = TimeService.Now.Ticks;
-        d.AppVersion = Application.version;
-        d.InstallDate = installDate;
-        d.LearnedHints = HintModel.Instance.LearnedHints;
-        d.Transfer = TransferController.Instance.GetCurrentTransfer();
+        data.LastOpenedCityName = World.CurrentCity.Name;
+        data.LastPlayDate = TimeService.Now.Ticks;
+        data.AppVersion = Application.version;
+        data.InstallDate = installDate;
+        data.LearnedHints = HintModel.Instance.LearnedHints;
+        data.Transfer = TransferController.Instance.GetCurrentTransfer();
         
-        savePrefs(d.Prefs);
-        saveTutorial(d.Tutorial);
+        savePrefs(data.Prefs);
+        saveTutorial(data.Tutorial);
     }
 
-    private void savePrefs(PlayerPreferences p)
+    private void savePrefs(PlayerPreferences prefs)
     {
     }
 
-    private void saveTutorial(TutorialData t)
+    private void saveTutorial(TutorialData tutorial)
     {
-        t.StepID = TutorialModel.Instance.CurrentStepModel.ID;
-        t.StepName = TutorialModel.Instance.CurrentStepModel.gameObject.name;
+        tutorial.StepID = TutorialModel.Instance.CurrentStepModel.ID;
+        tutorial.StepName = TutorialModel.Instance.CurrentStepModel.gameObject.name;
     }
 
     private static TutorialData GetInitialTutorial()
@@ -429,9 +429,9 @@ public partial class ProgressController : Singleton<ProgressController>
         }
         saveTimers(city);
 
-        cityData = rootPath + city.Name + "Data.txt";
+        cityDataPath = rootPath + city.Name + "Data.txt";
         string json = JsonUtility.ToJson(city);
-        File.WriteAllText(cityData, CryptographyService.Encrypt(json));
+        File.WriteAllText(cityDataPath, CryptographyService.Encrypt(json));
     }
 
     private void SaveAllCitiesProgress()
