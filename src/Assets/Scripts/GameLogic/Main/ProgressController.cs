@@ -314,22 +314,17 @@ public partial class ProgressController : Singleton<ProgressController>
     private static PlayerData GetInitialPlayerData()
     {
         Debug.Log("Return Initial PlayerData");
-        var t = GetInitialTutorial();
-        var p = GetInitialPrefs();
-        var b = new PlayerBonuses();
-        var result = new PlayerData()
+        return new PlayerData()
         {
             LastOpenedCityName = World.Instance.Countries[0].Cities[0].Name,
             LastPlayDate = TimeService.Now.Ticks,
-            Tutorial = t,
+            Tutorial = GetInitialTutorial(),
             AppVersion = Application.version,
             InstallDate = TimeService.Today.Ticks,
             LearnedHints = new List<HintType>(),
-            Prefs = p,
-            PlayerBonuses = b
+            Prefs = GetInitialPrefs(),
+            PlayerBonuses = new PlayerBonuses()
         };
-
-        return result;
     }
 
     private PlayerData loadPlayerData()
@@ -519,10 +514,8 @@ public partial class ProgressController : Singleton<ProgressController>
         }
         if (buildingList.Count != 0)
         {
-            Building building;
-            foreach (T item in buildingList)
+            foreach (T building in buildingList)
             {
-                building = item;
                 var bData = new BuildingData(building.Currency, building.Cells[0].Type);
 
                 foreach (Block block in building.Cells)
