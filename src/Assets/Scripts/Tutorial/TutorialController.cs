@@ -217,7 +217,7 @@ public class TutorialController : Singleton<TutorialController>
 
         step.StepType = StepTypes.Dynamic;
         step.DynamicDemand = demand;
-        step.ID = -1;
+        step.ID = StepModel.DynamicStepID;
         step.name = "Dynamic_Step_Model";
 
         return step;
