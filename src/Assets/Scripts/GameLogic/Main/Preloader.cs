@@ -100,7 +100,7 @@ public partial class Preloader : MonoBehaviour
         {
             var height = Screen.height;
             var width = Screen.width;
-            var screenAspectRatio = (float)height / (float)width;
+            var screenAspectRatio = (float)height / width;
             var flagmanPopupsScaleFactor = screenAspectRatio / FlagmanAspectRatio;
             return Mathf.Clamp01(flagmanPopupsScaleFactor);
         }
