@@ -99,19 +99,15 @@ public class Events
         cashEventDict = new Dictionary<Currency, Event>();
         foreach (Currency currency in Enum.GetValues(typeof(Currency)))
         {
-            var cashEvent = new Event();
-            cashEventDict.Add(currency, cashEvent);
+            cashEventDict.Add(currency, new Event());
         }
 
         windowOpenEventDict = new Dictionary<WindowName, Event>();
         windowCloseEventDict = new Dictionary<WindowName, Event>();
         foreach (WindowName windowName in Enum.GetValues(typeof(WindowName)))
         {
-            var openEvent = new Event();
-            var closeEvent = new Event();
-
-            windowOpenEventDict.Add(windowName, openEvent);
-            windowCloseEventDict.Add(windowName, closeEvent);
+            windowOpenEventDict.Add(windowName, new Event());
+            windowCloseEventDict.Add(windowName, new Event());
         }
     }
 

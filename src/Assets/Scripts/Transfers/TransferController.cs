@@ -492,10 +492,8 @@ public class TransferController : Singleton<TransferController>
 		resetGraphState();
     }
 
-    List<int> getPath(int _from, int _to)
+    List<int> getPath(int from, int to)
 	{
-		var from = _from;
-		var to = _to;
 		var result = new List<int>();
 		bool reverse = from > to;
 		if (reverse)

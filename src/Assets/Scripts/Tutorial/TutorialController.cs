@@ -183,8 +183,7 @@ public class TutorialController : Singleton<TutorialController>
                 BuildController.Instance.SpawnSingletone(demand.GridObjectType);
                 break;
             case Tutorial.TutorialDemandType.FeatureLocked:
-                var act = StepModel.GetFeatureAction(demand.Feature, true);
-                act.Invoke();
+                StepModel.GetFeatureAction(demand.Feature, true).Invoke();
                 break;
         }
     }
@@ -266,8 +265,7 @@ public class TutorialController : Singleton<TutorialController>
         
         var controllerType = model.ResolveController(stepModel.GetType());
 
-        var cont = stepController.AddComponent(controllerType, DISources.Scene) as StepController;
-        return cont;
+        return stepController.AddComponent(controllerType, DISources.Scene) as StepController;
     }
 
     private void FinishTutorial()

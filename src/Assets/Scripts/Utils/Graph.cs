@@ -24,8 +24,7 @@ public class Graph
 
         for (int i = 0; i < nodesCount; i++)
         {
-            var node = new Node(i);
-            Nodes[i] = node;
+            Nodes[i] = new Node(i);
         }
 
         for (int i = 0; i < links.GetLength(0); i++)
@@ -195,8 +194,7 @@ public class Graph
                     }
                     else
                     {
-                        var newPath = new Path(original);
-                        currentPath = newPath;
+                        currentPath = new Path(original);
                         currentPath.AddNode(nextNode);
                         setPathState(currentPath);
                     }

@@ -60,8 +60,7 @@ public class Specialization
 	}
 
 	public static bool IsImplemented(Currency currency) {
-		List<Currency> notImplementedCurrencies = NotImplementedCurrencies;
-		foreach(Currency val in notImplementedCurrencies) {
+		foreach(Currency val in NotImplementedCurrencies) {
 			if(currency == val)
 				return false;
 		}
