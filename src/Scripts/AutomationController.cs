@@ -64,7 +64,7 @@ public class AutomationController : MonoBehaviour {
     void CreateTimer() {
         Timer = TimerService.New;
         Timer.Initialize(
-            Settings.Data.AutomationDuration * 3600,
+            Settings.Data.AutomationDuration * Settings.SecondsPerHour,
             () => { onTimerRelease(); },
             isCycled: false,
             currentTime: bank.CurrentAutomationTime
@@ -75,14 +75,14 @@ public class AutomationController : MonoBehaviour {
     public void OnAutomationTriggered() {
         if (!bank.Automated) {
             bank.Automated = true;
-            bank.CurrentAutomationTime = Settings.Data.AutomationDuration * 3600f;
+            bank.CurrentAutomationTime = Settings.Data.AutomationDuration * Settings.SecondsPerHour;
             CreateTimer();
             isVisible = true;
             Events.CurrentCityAutomationStarted.Publish();
         } else {
             var currTime = Timer.GetCurrentTime();
-            var extTime = Settings.Data.AutomationExtendDuration * 3600;
-            var maxTime = Settings.Data.AutomationMaxDuration * 3600;
+            var extTime = Settings.Data.AutomationExtendDuration * Settings.SecondsPerHour;
+            var maxTime = Settings.Data.AutomationMaxDuration * Settings.SecondsPerHour;
 
             Timer.SetCurrentTime(Math.Min(currTime + extTime, maxTime));
         }
