@@ -32,11 +32,11 @@ public class TrafficController : MonoBehaviour
 			return;
 		}
 		WayPoint wayPoint = this.Waypoints[UnityEngine.Random.Range(0, this.Waypoints.Count)];
-		GameObject gameObject = Util.instantiate(Materializer.GetRootPath() + "Characters/Citizen" + Rand.NextInSequence(1, 5), new Vector3(wayPoint.X, wayPoint.Y, wayPoint.Z), Vector3.zero);
-		gameObject.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
-		ManAI component = gameObject.GetComponent<ManAI>();
-		component.Initialize(wayPoint, wayPoint.NeighborWayPoints[UnityEngine.Random.Range(0, wayPoint.NeighborWayPoints.Count)]);
-		this.People.Add(gameObject);
+		GameObject citizen = Util.instantiate(Materializer.GetRootPath() + "Characters/Citizen" + Rand.NextInSequence(1, 5), new Vector3(wayPoint.X, wayPoint.Y, wayPoint.Z), Vector3.zero);
+		citizen.transform.localScale = new Vector3(0.6f, 0.6f, 0.6f);
+		ManAI manAI = citizen.GetComponent<ManAI>();
+		manAI.Initialize(wayPoint, wayPoint.NeighborWayPoints[UnityEngine.Random.Range(0, wayPoint.NeighborWayPoints.Count)]);
+		this.People.Add(citizen);
 	}
 
 	public void DeletePeople()
@@ -65,7 +65,7 @@ public class TrafficController : MonoBehaviour
 		}
 		this.Waypoints.AddRange(this.NewWayPoints);
 		this.NewWayPoints.Clear();
-		this.peopleCount = Math.Min(BuildController.HouseBuildingList.Count * 3, 25);
+		this.peopleCount = Math.Min(BuildController.HouseBuildingList.Count * 3, MaxPeopleCount);
 		for (int i = this.People.Count; i < this.peopleCount; i++)
 		{
 			this.SpawnMan();
