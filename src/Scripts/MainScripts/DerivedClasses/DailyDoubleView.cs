@@ -40,12 +40,12 @@ public class DailyDoubleView : PopupView {
         float x = cellSize.x;
         float y = cellSize.y;
 
-        if (cashListView.AdditionalCashesCount <= 2)
+        if (cashListView.AdditionalCashesCount <= CashCountToThick)
         {
             y *= ThicknessMultiplier;
 
             //if this is as packs of resources
-            if (cashListView.AdditionalCashesCount == 1)
+            if (cashListView.AdditionalCashesCount == CashCountToSetAsWide)
             {
                 x = grid.transform.parent.GetComponent<RectTransform>().rect.size.x - grid.spacing.x;
             }
