@@ -58,15 +58,15 @@ public class DailyDoubleController : WindowController {
     }
     Cash[] getCashes( Wallet[] wallets)
     {
-        List<Cash> wal = new List<Cash>();
+        List<Cash> result = new List<Cash>();
 
         for (int i = 0; i < wallets.Length; i++)
         {
             if (wallets[i].Revenue == 0) continue;
-            wal.Add(new Cash((long)(wallets[i].Revenue * (float)awayTimeDumped), wallets[i].Currency));
+            result.Add(new Cash((long)(wallets[i].Revenue * awayTimeDumped), wallets[i].Currency));
         }
 
-        return wal.ToArray();
+        return result.ToArray();
     }
 
     public void ShowRewardedVideo()
