@@ -136,7 +136,7 @@ public class SoundController : MonoBehaviour
 		this.BlockMovedSource.pitch = 1f;
 		this.BlockMovedSource.volume = 1f;
 		this.delta = 0f;
-		this.PlaySound(0, this.BlockBuildedSource, false, false, 0f);
+		this.PlaySound((int)SoundFXnames.BuildSound, this.BlockBuildedSource, false, false, 0f);
 	}
 
 	public void OnBlockMoved()
@@ -153,7 +153,7 @@ public class SoundController : MonoBehaviour
 		}
 		if (this.delta < this.moveSoundSpeedTsheshold)
 		{
-			this.PlaySound(1, this.BlockMovedSource, false, false, 0f);
+			this.PlaySound((int)SoundFXnames.MoveSound, this.BlockMovedSource, false, false, 0f);
 		}
 		this.moveSoundModifGO.SetActive(true);
 	}
@@ -168,7 +168,7 @@ public class SoundController : MonoBehaviour
 		this.BlockMovedSource.pitch = 1f;
 		this.BlockMovedSource.volume = 1f;
 		this.delta = 0f;
-		this.PlaySound(2, this.BlockBuildedSource, false, false, 0f);
+		this.PlaySound((int)SoundFXnames.ForbiddenSound, this.BlockBuildedSource, false, false, 0f);
 	}
 
 	public void OnRewardPieceFlow()
@@ -302,7 +302,7 @@ public class SoundController : MonoBehaviour
 			_duration = duration;
 		}
 		float normal = sourceB.volume;
-		float muted = sourceB.volume * 0.35f;
+		float muted = sourceB.volume * MuteRate;
 		this.changeVolume(false, sourceB, muted);
 		yield return new WaitForSeconds(_duration);
 		this.changeVolume(true, sourceB, normal);
@@ -314,7 +314,7 @@ public class SoundController : MonoBehaviour
 		this.tweenId = LeanTween.value(this.twGO, delegate (float f)
 		{
 			source.volume = f;
-		}, source.volume, range, isUp ? 0.4f : 0.3f).id;
+		}, source.volume, range, isUp ? FadeOutTime : FadeInTime).id;
 	}
 
 	private const float FadeInTime = 0.3f;
