@@ -228,7 +228,7 @@ public class SoundController : MonoBehaviour
 	private void PlayMusic()
 	{
 		this.PlaySound(0, this.MusicSource, false, false, 0f);
-		this.quietLength = (float)Rand.Next(this.MinQuietPercent, this.MaxQuietPercent) / 100f * this.musicLength;
+		this.quietLength = Rand.Next(this.MinQuietPercent, this.MaxQuietPercent) / 100f * this.musicLength;
 		base.Invoke("KeepSilence", this.musicLength);
 	}
 
@@ -243,16 +243,16 @@ public class SoundController : MonoBehaviour
 		{
 			return;
 		}
-		AudioClip[] array;
+		AudioClip[] clips;
 		if (source == this.MusicSource || source == this.EnvironmentSource)
 		{
-			array = this.TracksArr;
+			clips = this.TracksArr;
 		}
 		else
 		{
-			array = this.SoundFXClipArr;
+			clips = this.SoundFXClipArr;
 		}
-		source.clip = array[index];
+		source.clip = clips[index];
 		if (oneShot)
 		{
 			source.PlayOneShot(source.clip);
@@ -277,44 +277,44 @@ public class SoundController : MonoBehaviour
 		this.fade(source, this.MusicSource, duration);
 	}
 
-	private void fade(AudioSource sourceA, AudioSource sourceB, float duration = 0f)
+	private void fade(AudioSource playedSource, AudioSource fadedSource, float duration = 0f)
 	{
-		if (sourceB == this.cachedSource)
+		if (fadedSource == this.cachedSource)
 		{
 			this.cachedSource.volume = this.cachedVolume;
 			LeanTween.cancel(this.tweenId);
 			base.StopCoroutine(this.fadeCoroutine);
 		}
-		this.cachedSource = sourceB;
-		this.cachedVolume = sourceB.volume;
-		this.fadeCoroutine = base.StartCoroutine(this.fadeC(sourceA, sourceB, duration));
+		this.cachedSource = fadedSource;
+		this.cachedVolume = fadedSource.volume;
+		this.fadeCoroutine = base.StartCoroutine(this.fadeC(playedSource, fadedSource, duration));
 	}
 
-	private IEnumerator fadeC(AudioSource sourceA, AudioSource sourceB, float duration = 0f)
+	private IEnumerator fadeC(AudioSource playedSource, AudioSource fadedSource, float duration = 0f)
 	{
 		float _duration;
 		if (duration == 0f)
 		{
-			_duration = sourceA.clip.length;
+			_duration = playedSource.clip.length;
 		}
 		else
 		{
 			_duration = duration;
 		}
-		float normal = sourceB.volume;
-		float muted = sourceB.volume * MuteRate;
-		this.changeVolume(false, sourceB, muted);
+		float normal = fadedSource.volume;
+		float muted = fadedSource.volume * MuteRate;
+		this.changeVolume(false, fadedSource, muted);
 		yield return new WaitForSeconds(_duration);
-		this.changeVolume(true, sourceB, normal);
+		this.changeVolume(true, fadedSource, normal);
 		yield break;
 	}
 
-	private void changeVolume(bool isUp, AudioSource source, float range)
+	private void changeVolume(bool isUp, AudioSource source, float targetVolume)
 	{
 		this.tweenId = LeanTween.value(this.twGO, delegate (float f)
 		{
 			source.volume = f;
-		}, source.volume, range, isUp ? FadeOutTime : FadeInTime).id;
+		}, source.volume, targetVolume, isUp ? FadeOutTime : FadeInTime).id;
 	}
 
 	private const float FadeInTime = 0.3f;
