@@ -239,8 +239,7 @@ public static class AnalyticsController
         {
             Analytics.CustomEvent(eventName, eventParams);
             DevToDev.Analytics.CustomEvent(eventName, turnToDev(eventParams));
-            var yandexParams = eventParams;
-            AppMetrica.Instance.ReportEvent(eventName, yandexParams);
+            AppMetrica.Instance.ReportEvent(eventName, eventParams);
         }
         else
         {

@@ -25,8 +25,7 @@ public static class TimerService
     {
         get
         {
-            var service = timerServiceContainer.AddComponent<TimerController>();
-            return service;
+            return timerServiceContainer.AddComponent<TimerController>();
         }
     }
 }
