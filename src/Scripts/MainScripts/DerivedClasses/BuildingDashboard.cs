@@ -292,7 +292,7 @@ public class BuildingDashboard : MonoBehaviour {
         {
             if (isEnoughToProcess)
             {
-                EconomyController.Instance.Change((long)(-building.CollectAmount/3), Currency.Bread);
+                EconomyController.Instance.Change(-building.CollectAmount/3, Currency.Bread);
                 this.State = BuildingDashboard.ResourceState.Processing;
             }
             else

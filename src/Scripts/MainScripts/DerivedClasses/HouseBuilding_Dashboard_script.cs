@@ -6,7 +6,7 @@ public class HouseBuilding_Dashboard_script : BuildingDashboard
 
     protected override void sendCash()
     {
-        EconomyController.Instance.Change((long)building.CollectAmount, building.Currency);
+        EconomyController.Instance.Change(building.CollectAmount, building.Currency);
     }
 
     #region MonoBehaviour

@@ -33,7 +33,7 @@ public class MarketBuilding_Dashboard_Script : BuildingDashboard
 
     protected override void sendCash()
     {
-        EconomyController.Instance.Change((long)building.CollectAmount, Currency.Hard);
+        EconomyController.Instance.Change(building.CollectAmount, Currency.Hard);
     }
 
     public override void SetCurrency(Currency cur)
