@@ -140,8 +140,8 @@ public class RegionBooster : MonoBehaviour
         {
             for (int j = marketGridPos.y - radius; j <= marketGridPos.y + radius; j++)
             {
-                var squareValue = Mathf.Sqrt(Mathf.Pow((marketGridPos.x - i), 2) + Mathf.Pow((marketGridPos.y - j), 2));
-                if (squareValue > radius) continue;
+                var distance = Mathf.Sqrt(Mathf.Pow((marketGridPos.x - i), 2) + Mathf.Pow((marketGridPos.y - j), 2));
+                if (distance > radius) continue;
                 if (!BuildController.isInsideGrid(i, j)) continue;
 
                 Block block = SP.Get<Grid>().Get<Block>(i, 1, j);
