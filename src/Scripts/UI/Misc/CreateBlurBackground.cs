@@ -22,15 +22,15 @@ public class CreateBlurBackground : MonoBehaviour
         RenderTexture renderTexture = new RenderTexture(Screen.width/ReduceFactor, Screen.height/ReduceFactor, 8);
         RenderTexture.active = renderTexture;
         camera.targetTexture = renderTexture;
-        Blur bl = camera.gameObject.GetComponent<Blur>();
+        Blur blurEffect = camera.gameObject.GetComponent<Blur>();
         
         background.color = new Vector4(0f, 0f, 0f, 0f);
         
-        if (bl != null)
+        if (blurEffect != null)
         {
-            bl.enabled = true;
+            blurEffect.enabled = true;
             camera.Render();
-            bl.enabled = false;
+            blurEffect.enabled = false;
         }
         else
         {
@@ -88,9 +88,9 @@ public class CreateBlurBackground : MonoBehaviour
             {
                 Color bgColor = background.GetPixel(x,y);
 
-                Color wmColor = overlayTexture.GetPixel(x,y);
+                Color overlayColor = overlayTexture.GetPixel(x,y);
 
-                Color final_color = Color.Lerp(bgColor, wmColor, wmColor.a/1.0f);
+                Color final_color = Color.Lerp(bgColor, overlayColor, overlayColor.a/1.0f);
 
                 final_color.a = 1f;
                 
