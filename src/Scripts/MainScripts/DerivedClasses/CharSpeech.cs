@@ -69,13 +69,13 @@ public class CharSpeech : MonoBehaviour {
         showBubble = CoroutineUtils.Start(ShowBubble());
     }
 
-    private int getUniqueRandomInt(int a, int b)
+    private int getUniqueRandomInt(int min, int max)
     {
-        int result = UnityEngine.Random.Range(a, b);
+        int result = UnityEngine.Random.Range(min, max);
 
         while (result == this.lastRndIndex)
         {
-            result = UnityEngine.Random.Range(a, b);
+            result = UnityEngine.Random.Range(min, max);
         }
 
         this.lastRndIndex = result;
