@@ -79,12 +79,12 @@ public class Switch : UIBehaviour, IPointerClickHandler
     private void SetColor()
     {
         // get color
-        Color c = _isOn ? ActiveColor : InactiveColor;
+        Color color = _isOn ? ActiveColor : InactiveColor;
 
         // set colors
         foreach (var img in images)
         {
-            img.color = c;
+            img.color = color;
         }
     }
 }
