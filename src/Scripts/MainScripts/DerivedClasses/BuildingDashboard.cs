@@ -355,8 +355,8 @@ public class BuildingDashboard : MonoBehaviour {
         if (value)
         {
             Vector3Int pos = SP.Get<BuildController>().currentPos;
-            float f = CameraController.Instance.CurrentZoomFactor * OffsetMultiplier;
-            Vector3 offset = tr.right + tr.up + (tr.right + tr.up) * f;
+            float zoomFactor = CameraController.Instance.CurrentZoomFactor * OffsetMultiplier;
+            Vector3 offset = tr.right + tr.up + (tr.right + tr.up) * zoomFactor;
             tr.position = pos - offset;
         }
         else  tr.localPosition = Vector3.zero;
