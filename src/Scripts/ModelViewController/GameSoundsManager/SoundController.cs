@@ -69,9 +69,9 @@ public class SoundController : MonoBehaviour
 		Events.MusicToggleSwitched.Unsubscribe(new System.Action<object[]>(this.onMusicToggleSwitched));
 	}
 
-	private void onMusicToggleSwitched(object[] obj)
+	private void onMusicToggleSwitched(object[] parameters)
 	{
-		bool value = (bool)obj[0];
+		bool value = (bool)parameters[0];
 		if (this.fadeCoroutine != null)
 		{
 			LeanTween.cancel(this.tweenId);
@@ -80,9 +80,9 @@ public class SoundController : MonoBehaviour
 		this.TurnMusic(value);
 	}
 
-	private void onSoundToggleSwithced(object[] obj)
+	private void onSoundToggleSwithced(object[] parameters)
 	{
-		bool value = (bool)obj[0];
+		bool value = (bool)parameters[0];
 		this.TurnSound(value);
 	}
 
@@ -96,17 +96,17 @@ public class SoundController : MonoBehaviour
 		this.PlaySound(15, this.JingleSource, false, false, 0f);
 	}
 
-	private void onTransferSent(object[] obj)
+	private void onTransferSent(object[] parameters)
 	{
 		this.PlaySound(13, this.PopupOpeningSource, false, false, 0f);
 	}
 
-	private void onTransferDelivered(object[] obj)
+	private void onTransferDelivered(object[] parameters)
 	{
 		this.PlaySound(14, this.JingleSource, false, true, 1.5f);
 	}
 
-	private void onTransferClaimed(object[] obj)
+	private void onTransferClaimed(object[] parameters)
 	{
 		this.PlaySound(16, this.PopupOpeningSource, false, false, 0f);
 	}
@@ -175,9 +175,9 @@ public class SoundController : MonoBehaviour
 	{
 	}
 
-	private void onWindowOpened(object[] p)
+	private void onWindowOpened(object[] parameters)
 	{
-		switch ((WindowName)p[0])
+		switch ((WindowName)parameters[0])
 		{
 			case WindowName.Building:
 				this.PlaySound(3, this.PopupOpeningSource, false, false, 0f);
