@@ -69,9 +69,9 @@ public class SoundController : MonoBehaviour
 		Events.MusicToggleSwitched.Unsubscribe(new System.Action<object[]>(this.onMusicToggleSwitched));
 	}
 
-	private void onMusicToggleSwitched(object[] obj)
+	private void onMusicToggleSwitched(object[] parameters)
 	{
-		bool value = (bool)obj[0];
+		bool value = (bool)parameters[0];
 		if (this.fadeCoroutine != null)
 		{
 			LeanTween.cancel(this.tweenId);
@@ -80,9 +80,9 @@ public class SoundController : MonoBehaviour
 		this.TurnMusic(value);
 	}
 
-	private void onSoundToggleSwithced(object[] obj)
+	private void onSoundToggleSwithced(object[] parameters)
 	{
-		bool value = (bool)obj[0];
+		bool value = (bool)parameters[0];
 		this.TurnSound(value);
 	}
 
@@ -96,17 +96,17 @@ public class SoundController : MonoBehaviour
 		this.PlaySound(15, this.JingleSource, false, false, 0f);
 	}
 
-	private void onTransferSent(object[] obj)
+	private void onTransferSent(object[] parameters)
 	{
 		this.PlaySound(13, this.PopupOpeningSource, false, false, 0f);
 	}
 
-	private void onTransferDelivered(object[] obj)
+	private void onTransferDelivered(object[] parameters)
 	{
 		this.PlaySound(14, this.JingleSource, false, true, 1.5f);
 	}
 
-	private void onTransferClaimed(object[] obj)
+	private void onTransferClaimed(object[] parameters)
 	{
 		this.PlaySound(16, this.PopupOpeningSource, false, false, 0f);
 	}
@@ -136,7 +136,7 @@ public class SoundController : MonoBehaviour
 		this.BlockMovedSource.pitch = 1f;
 		this.BlockMovedSource.volume = 1f;
 		this.delta = 0f;
-		this.PlaySound(0, this.BlockBuildedSource, false, false, 0f);
+		this.PlaySound((int)SoundFXnames.BuildSound, this.BlockBuildedSource, false, false, 0f);
 	}
 
 	public void OnBlockMoved()
@@ -153,7 +153,7 @@ public class SoundController : MonoBehaviour
 		}
 		if (this.delta < this.moveSoundSpeedTsheshold)
 		{
-			this.PlaySound(1, this.BlockMovedSource, false, false, 0f);
+			this.PlaySound((int)SoundFXnames.MoveSound, this.BlockMovedSource, false, false, 0f);
 		}
 		this.moveSoundModifGO.SetActive(true);
 	}
@@ -168,16 +168,16 @@ public class SoundController : MonoBehaviour
 		this.BlockMovedSource.pitch = 1f;
 		this.BlockMovedSource.volume = 1f;
 		this.delta = 0f;
-		this.PlaySound(2, this.BlockBuildedSource, false, false, 0f);
+		this.PlaySound((int)SoundFXnames.ForbiddenSound, this.BlockBuildedSource, false, false, 0f);
 	}
 
 	public void OnRewardPieceFlow()
 	{
 	}
 
-	private void onWindowOpened(object[] p)
+	private void onWindowOpened(object[] parameters)
 	{
-		switch ((WindowName)p[0])
+		switch ((WindowName)parameters[0])
 		{
 			case WindowName.Building:
 				this.PlaySound(3, this.PopupOpeningSource, false, false, 0f);
@@ -228,7 +228,7 @@ public class SoundController : MonoBehaviour
 	private void PlayMusic()
 	{
 		this.PlaySound(0, this.MusicSource, false, false, 0f);
-		this.quietLength = (float)Rand.Next(this.MinQuietPercent, this.MaxQuietPercent) / 100f * this.musicLength;
+		this.quietLength = Rand.Next(this.MinQuietPercent, this.MaxQuietPercent) / 100f * this.musicLength;
 		base.Invoke("KeepSilence", this.musicLength);
 	}
 
@@ -243,16 +243,16 @@ public class SoundController : MonoBehaviour
 		{
 			return;
 		}
-		AudioClip[] array;
+		AudioClip[] clips;
 		if (source == this.MusicSource || source == this.EnvironmentSource)
 		{
-			array = this.TracksArr;
+			clips = this.TracksArr;
 		}
 		else
 		{
-			array = this.SoundFXClipArr;
+			clips = this.SoundFXClipArr;
 		}
-		source.clip = array[index];
+		source.clip = clips[index];
 		if (oneShot)
 		{
 			source.PlayOneShot(source.clip);
@@ -277,44 +277,44 @@ public class SoundController : MonoBehaviour
 		this.fade(source, this.MusicSource, duration);
 	}
 
-	private void fade(AudioSource sourceA, AudioSource sourceB, float duration = 0f)
+	private void fade(AudioSource playedSource, AudioSource fadedSource, float duration = 0f)
 	{
-		if (sourceB == this.cachedSource)
+		if (fadedSource == this.cachedSource)
 		{
 			this.cachedSource.volume = this.cachedVolume;
 			LeanTween.cancel(this.tweenId);
 			base.StopCoroutine(this.fadeCoroutine);
 		}
-		this.cachedSource = sourceB;
-		this.cachedVolume = sourceB.volume;
-		this.fadeCoroutine = base.StartCoroutine(this.fadeC(sourceA, sourceB, duration));
+		this.cachedSource = fadedSource;
+		this.cachedVolume = fadedSource.volume;
+		this.fadeCoroutine = base.StartCoroutine(this.fadeC(playedSource, fadedSource, duration));
 	}
 
-	private IEnumerator fadeC(AudioSource sourceA, AudioSource sourceB, float duration = 0f)
+	private IEnumerator fadeC(AudioSource playedSource, AudioSource fadedSource, float duration = 0f)
 	{
 		float _duration;
 		if (duration == 0f)
 		{
-			_duration = sourceA.clip.length;
+			_duration = playedSource.clip.length;
 		}
 		else
 		{
 			_duration = duration;
 		}
-		float normal = sourceB.volume;
-		float muted = sourceB.volume * 0.35f;
-		this.changeVolume(false, sourceB, muted);
+		float normal = fadedSource.volume;
+		float muted = fadedSource.volume * MuteRate;
+		this.changeVolume(false, fadedSource, muted);
 		yield return new WaitForSeconds(_duration);
-		this.changeVolume(true, sourceB, normal);
+		this.changeVolume(true, fadedSource, normal);
 		yield break;
 	}
 
-	private void changeVolume(bool isUp, AudioSource source, float range)
+	private void changeVolume(bool isUp, AudioSource source, float targetVolume)
 	{
 		this.tweenId = LeanTween.value(this.twGO, delegate (float f)
 		{
 			source.volume = f;
-		}, source.volume, range, isUp ? 0.4f : 0.3f).id;
+		}, source.volume, targetVolume, isUp ? FadeOutTime : FadeInTime).id;
 	}
 
 	private const float FadeInTime = 0.3f;
