@@ -58,7 +58,7 @@ public class LockedCityScreenController : WindowController {
 		for (var i = 0; i < pickedCity.UnlockCashes.Length; i++) {
 			Cash cash = pickedCity.UnlockCashes[i];
 
-			Singleton.Singleton<EconomyController>.Instance.ChangeGlobal(-(int)cash.Amount, cash.Currency, true);
+			Singleton.Singleton<EconomyController>.Instance.ChangeGlobal(-cash.Amount, cash.Currency, true);
 		}
 
 		UiController.Instance.CloseCurrentWindow();

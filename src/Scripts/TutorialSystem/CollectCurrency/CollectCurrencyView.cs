@@ -17,8 +17,6 @@ public class CollectCurrencyView : View
 	{
 		this.pos = pos;
 
-		var cam = CameraController.Instance.MainCamera;
-		
         CameraController.Instance.MoveCameraToTarget(pos);
 
         handContainerGO.transform.localPosition = UiModel.Instance.GetScreenPosition(pos, true);

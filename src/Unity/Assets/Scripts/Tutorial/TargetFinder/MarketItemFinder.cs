@@ -8,11 +8,10 @@ public class MarketItemFinder : TargetFinder
 	public override GameObject Find()
 	{
 		GameObject contentGO = FindObjectOfType<MarketScreenView>().ContentGO;
-		Transform[] children = new Transform[contentGO.transform.childCount];
 
 		foreach(Transform child in contentGO.transform)
 		{
-			var specItem = child.GetComponent<ItemView>().item as SpecItem as SpecItem;
+			var specItem = child.GetComponent<ItemView>().item as SpecItem;
 			if (specItem.Specialization == ItemSpecialization)
 			{
 				return child.gameObject;

@@ -79,7 +79,7 @@ public class TapOn3DTargetController : StepController
 		switch (objectName)
 		{
 			case TapOn3DTargetModel.ObjectTypes.Market:
-				var m = BuildController.MarketBuildingList.GetLast() as MarketBuilding;
+				var m = BuildController.MarketBuildingList.GetLast();
 				Block bm;
 				if (m != null)
 				{
