@@ -62,18 +62,18 @@ public class CollectCurrencyModel : ProgressStepModel
         set { base.RequiredValue = value; }
     }
 
-    private long GetSmartGoalValue(CollectMultiplier m)
+    private long GetSmartGoalValue(CollectMultiplier multiplier)
     {
         long goalValue;
 
-        if (ProgressController.PlayerData.Tutorial.HasGoal(m.ID))
+        if (ProgressController.PlayerData.Tutorial.HasGoal(multiplier.ID))
         {
-            goalValue = ProgressController.PlayerData.Tutorial.GetCachedGoal(m.ID);
+            goalValue = ProgressController.PlayerData.Tutorial.GetCachedGoal(multiplier.ID);
         }
         else
         {
             var currenctCash = Worldwide ? EconomyController.Instance.GlobalBank.GetWallet(Currency).Amount : City.GetByID(CityID).Bank.GetWallet(Currency).Amount;
-            goalValue = m.MultiplyValue(currenctCash);
+            goalValue = multiplier.MultiplyValue(currenctCash);
 
             ProgressController.PlayerData.Tutorial.AddCachedGoal(goalValue);
         }

@@ -17,11 +17,11 @@ public class DragNDropController : StepController
 
         Events.BlockBuilded.Subscribe(onBlockBuilded);
 
-        var path = model.GetComponent<PathModifier>();
+        var pathModifier = model.GetComponent<PathModifier>();
 
-        if (path != null)
+        if (pathModifier != null)
         {
-            path.ModifyPath(model.Path);
+            pathModifier.ModifyPath(model.Path);
         }
 
         view.Initialize(model.Path, model.ItemSprite);
@@ -42,9 +42,9 @@ public class DragNDropController : StepController
         }
     }
 
-    private void onCityChanged(object[] obj)
+    private void onCityChanged(object[] parameters)
     {
-        var city = obj[0] as City;
+        var city = parameters[0] as City;
 
         if (city.ID != model.CityID)
         {

@@ -26,9 +26,9 @@ public class GoToCityController : StepController
         Events.WindowFocused.Subscribe(onWindowFocused);
     }
 
-    private void onWindowFocused(object[] obj)
+    private void onWindowFocused(object[] parameters)
     {
-        var windowName = (WindowName) obj[0];
+        var windowName = (WindowName) parameters[0];
         
         displayPointerInWindow(windowName);
     }

@@ -40,7 +40,7 @@ public class WaitForEventController : StepController
 		StartCoroutine(endStepCoroutine());
 	}
 
-	private void onEventArg(object[] p)
+	private void onEventArg(object[] parameters)
 	{
 		StartCoroutine(endStepCoroutine());
 	}

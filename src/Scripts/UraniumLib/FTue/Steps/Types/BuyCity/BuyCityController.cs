@@ -20,9 +20,9 @@ public class BuyCityController : StepController
         Events.WindowFocused.Subscribe(onWindowFocused);
     }
 
-    void onWindowFocused(object[] obj)
+    void onWindowFocused(object[] parameters)
     {
-        var window = (WindowName)obj[0];
+        var window = (WindowName)parameters[0];
         displayPointerInWindow(window);
     }
 
@@ -79,10 +79,10 @@ public class BuyCityController : StepController
 
     private GameObject GetGlobalScreenLink()
     {
-        var city = Singleton<SelectionController>.Instance.cities[model.To].view;
+        var cityView = Singleton<SelectionController>.Instance.cities[model.To].view;
         if (!City.GetByID(model.To).IsUnlocked)
         {
-            return city.GetLockedCityButton();
+            return cityView.GetLockedCityButton();
         }
         else
         {

@@ -32,9 +32,9 @@ public class TapOn3DTargetController : StepController
 		Events.CityChanged.Subscribe(onCityChanged);
 	}
 
-	private void onCityChanged(object[] obj)
+	private void onCityChanged(object[] parameters)
     {
-		City city = obj[0] as City;
+		City city = parameters[0] as City;
 		if (city.ID != model.CityID)
 		{
 			FailStep();
@@ -74,38 +74,38 @@ public class TapOn3DTargetController : StepController
 		EndStep();
 	}
 
-	public void Initialize(TapOn3DTargetModel.ObjectTypes objectName)
+	public void Initialize(TapOn3DTargetModel.ObjectTypes objectType)
 	{
-		switch (objectName)
+		switch (objectType)
 		{
 			case TapOn3DTargetModel.ObjectTypes.Market:
-				var m = BuildController.MarketBuildingList.GetLast();
-				Block bm;
-				if (m != null)
+				var market = BuildController.MarketBuildingList.GetLast();
+				Block marketBlock;
+				if (market != null)
 				{
-					bm = m.Cells.GetLast() as Block;
+					marketBlock = market.Cells.GetLast() as Block;
 				}
 				else
 				{
-					bm = BuildController.Instance.SpawnSingletone(StructureTypes.Market);
+					marketBlock = BuildController.Instance.SpawnSingletone(StructureTypes.Market);
 				}
-				building = bm.Building;
+				building = marketBlock.Building;
 				building.IsLocked = true;
 				building.Opened.Subscribe(onBuildingOpen);
 
-				target = bm.EmptyBlock.transform;
+				target = marketBlock.EmptyBlock.transform;
 				break;
 
 			case TapOn3DTargetModel.ObjectTypes.Singleton:
-				var h = getSingleton();
-				if (h == null || model.ForceSpawn)
+				var singleton = getSingleton();
+				if (singleton == null || model.ForceSpawn)
 				{
-					h = BuildController.Instance.SpawnSingletone(StructureTypes.Building);
+					singleton = BuildController.Instance.SpawnSingletone(StructureTypes.Building);
 				}
-				building = h.Building;
+				building = singleton.Building;
 				building.IsLocked = true;
 				building.Opened.Subscribe(onBuildingOpen);
-				target = h.EmptyBlock.transform;
+				target = singleton.EmptyBlock.transform;
 				break;
 
 			case TapOn3DTargetModel.ObjectTypes.Area:

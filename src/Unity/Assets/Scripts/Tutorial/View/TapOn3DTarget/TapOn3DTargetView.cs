@@ -115,8 +115,8 @@ public class TapOn3DTargetView : View
 		}
 	}
 
-	public void Initialize(Transform transform)
+	public void Initialize(Transform target)
 	{
-		target3DGOTransform = transform;
+		target3DGOTransform = target;
 	}
 }

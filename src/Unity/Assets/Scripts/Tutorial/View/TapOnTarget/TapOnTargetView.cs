@@ -57,7 +57,7 @@ public class TapOnTargetView : MonoBehaviour
 		else
 		{
 			var trigger = this.trigger = target.AddComponent<EventTrigger>();
-			AddEventTriggerListener(trigger, EventTriggerType.PointerClick, a =>
+			AddEventTriggerListener(trigger, EventTriggerType.PointerClick, eventData =>
 				{
 					if (onClick != null)
 						onClick();
