@@ -59,8 +59,7 @@ public class TapOn3DTargetView : View
 	{
 		TargetTransform.localPosition = getScreenPosition();
 		var dir = OriginTransform.position - TargetTransform.position;
-		var ray = new Ray(TargetTransform.position, dir);
-		return ray;
+		return new Ray(TargetTransform.position, dir);
 	}
 
 	private Vector3 getScreenPosition()
