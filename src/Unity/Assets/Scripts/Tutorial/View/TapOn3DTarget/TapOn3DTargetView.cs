@@ -59,8 +59,7 @@ public class TapOn3DTargetView : View
 	{
 		TargetTransform.localPosition = getScreenPosition();
 		var dir = OriginTransform.position - TargetTransform.position;
-		var ray = new Ray(TargetTransform.position, dir);
-		return ray;
+		return new Ray(TargetTransform.position, dir);
 	}
 
 	private Vector3 getScreenPosition()
@@ -115,8 +114,8 @@ public class TapOn3DTargetView : View
 		}
 	}
 
-	public void Initialize(Transform transform)
+	public void Initialize(Transform target)
 	{
-		target3DGOTransform = transform;
+		target3DGOTransform = target;
 	}
 }
