@@ -199,24 +199,24 @@ public abstract class Materializer
                 parentBlock.Rot = new Vector3(0, 270, 0);
                 return "Wall_OneSided_Corner";
             case Block.RelationType.StraightHor_BothSided:
-                string tileName = chooseTile(
+                string horizontalTileName = chooseTile(
                     "Wall_BothSided_Straight",
                     "Wall_BothSided_Straight_Narrow"
                 );
-                if(tileName == "Wall_BothSided_Straight_Narrow") {
+                if(horizontalTileName == "Wall_BothSided_Straight_Narrow") {
                     isTileNarrow = true;
                 }
-                return tileName;
+                return horizontalTileName;
             case Block.RelationType.StraightVert_BothSided:
                 parentBlock.Rot = new Vector3(0, 90, 0);
-                string newTileName = chooseTile(
+                string verticalTileName = chooseTile(
                     "Wall_BothSided_Straight",
                     "Wall_BothSided_Straight_Narrow"
                 );
-                if(newTileName == "Wall_BothSided_Straight_Narrow") {
+                if(verticalTileName == "Wall_BothSided_Straight_Narrow") {
                     isTileNarrow = true;
                 }
-                return newTileName;
+                return verticalTileName;
             case Block.RelationType.TShape_BothSided_Forward:
                 return "Wall_BothSided_TShape";
             case Block.RelationType.TShape_BothSided_Right:
@@ -255,44 +255,44 @@ public abstract class Materializer
                 parentBlock.Rot = new Vector3(0, 270, 0);
                 return "Wall_OneSided_Corner";
             case Block.RelationType.StraightF_OneSided:
-                string tileName4 = chooseTile(
+                string forwardTileName = chooseTile(
                     "Wall_OneSided_Straight",
                     "Wall_OneSided_Straight_Narrow"
                 );
-                if(tileName4 == "Wall_OneSided_Straight_Narrow") {
+                if(forwardTileName == "Wall_OneSided_Straight_Narrow") {
                     isTileNarrow = true;
                 }
-                return tileName4;
+                return forwardTileName;
             case Block.RelationType.StraightR_OneSided:
                 parentBlock.Rot = new Vector3(0, 90, 0);
-                string tileName5 = chooseTile(
+                string rightTileName = chooseTile(
                     "Wall_OneSided_Straight",
                     "Wall_OneSided_Straight_Narrow"
                 );
-                if(tileName5 == "Wall_OneSided_Straight_Narrow") {
+                if(rightTileName == "Wall_OneSided_Straight_Narrow") {
                     isTileNarrow = true;
                 }
-                return tileName5;
+                return rightTileName;
             case Block.RelationType.StraightB_OneSided:
                 parentBlock.Rot = new Vector3(0, 180, 0);
-                string tileName6 = chooseTile(
+                string backwardTileName = chooseTile(
                     "Wall_OneSided_Straight",
                     "Wall_OneSided_Straight_Narrow"
                 );
-                if(tileName6 == "Wall_OneSided_Straight_Narrow") {
+                if(backwardTileName == "Wall_OneSided_Straight_Narrow") {
                     isTileNarrow = true;
                 }
-                return tileName6;
+                return backwardTileName;
             case Block.RelationType.StraightL_OneSided:
                 parentBlock.Rot = new Vector3(0, 270, 0);   
-                string tileName7 = chooseTile(
+                string leftTileName = chooseTile(
                     "Wall_OneSided_Straight",
                     "Wall_OneSided_Straight_Narrow"
                 );
-                if(tileName7 == "Wall_OneSided_Straight_Narrow") {
+                if(leftTileName == "Wall_OneSided_Straight_Narrow") {
                     isTileNarrow = true;
                 }
-                return tileName7;
+                return leftTileName;
             case Block.RelationType.TShape_OneSided_Forward:
             case Block.RelationType.TShape_OneSided_Right:
             case Block.RelationType.TShape_OneSided_Backward:
@@ -804,10 +804,10 @@ public abstract class Materializer
                 assetPath += "_" + Rand.NextBySeed(seed, 1, variationsCount + 1);
             }
             AvailableSidesList.Remove(AvailableSidesList[i]);
-            GameObject windowGO = Util.instantiate(GetDecoreGOPath(assetPath), parentBlock.Pos + GetOffset(wallIndex + 1),
+            GameObject assetGO = Util.instantiate(GetDecoreGOPath(assetPath), parentBlock.Pos + GetOffset(wallIndex + 1),
                                              getAngleBy(wallIndex, 90));
-            Util.SetParentGO(windowGO, parentBlock.GO);
-            this.parentBlock.decore.Add(windowGO);
+            Util.SetParentGO(assetGO, parentBlock.GO);
+            this.parentBlock.decore.Add(assetGO);
         }
     }
 
