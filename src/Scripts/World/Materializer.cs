@@ -42,7 +42,7 @@ public abstract class Materializer
         this.Relation = parentBlock.Relation;
         AssignBlocks();
         AssignAvailableSides();
-        RemoveNulls();
+        RemoveOccupiedSides();
     }
 
 	public static wallSide WallsideByDir(Vector3 dir) {
@@ -161,7 +161,7 @@ public abstract class Materializer
         this.AvailableSidesList.Add(wallSide.left);
     }
 
-    protected void RemoveNulls()
+    protected void RemoveOccupiedSides()
     {
         int i = this.AvailableSidesList.Count;
         while(i-- > 0)
