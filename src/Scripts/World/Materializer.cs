@@ -34,9 +34,9 @@ public abstract class Materializer
     public Materializer(Block parentBlock)
     {
 
-        gridSeed = (parentBlock).X * (parentBlock).Z;
+        gridSeed = parentBlock.X * parentBlock.Z;
         
-        (parentBlock).Rot = Vector3.zero;
+        parentBlock.Rot = Vector3.zero;
 
         this.parentBlock = parentBlock;
         this.Relation = parentBlock.Relation;
@@ -922,8 +922,7 @@ public abstract class Materializer
 
     protected void drawStack(StackElement stackElement, wallSide wallside)
     {
-        List<Vector3> posList = new List<Vector3>();
-        posList = getStackElementsPositions(stackElement, wallside);
+        List<Vector3> posList = getStackElementsPositions(stackElement, wallside);
 
         GameObject parentGO = (GameObject) Object.Instantiate(Resources.Load(emptyDecorePath));
         parentGO.transform.position = parentBlock.Pos;
