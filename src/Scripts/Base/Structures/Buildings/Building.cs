@@ -669,10 +669,10 @@ public class Building: Structure {
 			? currenciesByFloor(Lvl) 
 			: new Currency [1];
 
-		int baseNum = GetPriceMultiplier();	
+		int priceMultiplier = GetPriceMultiplier();	
 		List<Cash> cash = new List<Cash>();
 		foreach (Currency item in priceCurrencies) {
-			cash.Add(new Cash(baseNum * Specialization.SpecByCurrency[Currency].BaseSettingPrice / Specialization.SpecByCurrency [item].Units, item));
+			cash.Add(new Cash(priceMultiplier * Specialization.SpecByCurrency[Currency].BaseSettingPrice / Specialization.SpecByCurrency [item].Units, item));
 		}
         return cash;
 	}
