@@ -590,7 +590,7 @@ public class Building: Structure {
 		 Vector3Int pos = cell.Pos;
 		 Sell();
 		 cell.Delete();
-		 Block newBlock = new Block (pos, Type);
+		 new Block (pos, Type);
 		 return true;
 	}
 	
