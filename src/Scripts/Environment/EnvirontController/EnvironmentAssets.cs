@@ -6,8 +6,8 @@ public class EnvironmentAssets
     private Vector3Int range;
 
     public EnvironmentAssets() {
-        Vector3 tempSize = World.CurrentCity.GridSize;
-        range = new Vector3Int((int)tempSize.x, (int)tempSize.y, (int)tempSize.z);
+        Vector3 gridSize = World.CurrentCity.GridSize;
+        range = new Vector3Int((int)gridSize.x, (int)gridSize.y, (int)gridSize.z);
         internalArray = new EnvironmentAsset[range.x, range.y, range.z];
     }
 
