@@ -83,8 +83,8 @@ public class EnvironmentRegister : Singleton<EnvironmentRegister>
         foreach (Transform bussinessType in staticAssets.transform)
         {
             if (bussinessType.childCount > 0) {
-                GameObject assetsWithAreaUni = MeshTools.BatchOld(bussinessType.gameObject, true);
-                assetsWithAreaUni.transform.SetParent(staticAssets.transform);
+                GameObject batchedGO = MeshTools.BatchOld(bussinessType.gameObject, true);
+                batchedGO.transform.SetParent(staticAssets.transform);
             }
         }
     }
