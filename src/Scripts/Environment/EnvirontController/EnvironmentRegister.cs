@@ -128,9 +128,9 @@ public class EnvironmentRegister : Singleton<EnvironmentRegister>
                 {
                     if (environmentAssets[i, j, k] != null)
                     {
-                        GameObject gameObject = GameObject.CreatePrimitive(PrimitiveType.Cube);
-                        gameObject.transform.position = new Vector3((float)i, (float)j, (float)k);
-                        gameObject.name = environmentAssets[i, j, k].gameObject.name;
+                        GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                        cube.transform.position = new Vector3(i, j, k);
+                        cube.name = environmentAssets[i, j, k].gameObject.name;
                     }
                 }
             }
