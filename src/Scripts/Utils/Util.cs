@@ -29,7 +29,7 @@ public static class Util
 
     public static long RoundUp(long seconds)
     {
-        long step = seconds < 60 ? 5 : seconds < 3600 ? 60 : 600;
+        long step = seconds < 60 ? 5 : seconds < Settings.SecondsPerHour ? 60 : 600;
         return (seconds + step - 1) / step * step;
     }
 
