@@ -13,7 +13,7 @@ namespace Singleton
                 if (instance == null)
                 {
                     instance = SP.Get<T>();
-                    var singleton = (object)instance as Singleton<T>;
+                    var singleton = instance as Singleton<T>;
                     if (singleton != null)
                     {
                         singleton.OnInitialize();
