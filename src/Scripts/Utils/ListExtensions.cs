@@ -20,6 +20,6 @@ public static class ListExtensions
 
     public static void AddRange<T>(this List<T> list, params T[] items)
     {
-        list.AddRange((IEnumerable<T>)items);
+        list.AddRange(items);
     }
 }
