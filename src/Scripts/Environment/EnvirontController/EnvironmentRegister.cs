@@ -83,8 +83,8 @@ public class EnvironmentRegister : Singleton<EnvironmentRegister>
         foreach (Transform bussinessType in staticAssets.transform)
         {
             if (bussinessType.childCount > 0) {
-                GameObject assetsWithAreaUni = MeshTools.BatchOld(bussinessType.gameObject, true);
-                assetsWithAreaUni.transform.SetParent(staticAssets.transform);
+                GameObject batchedGO = MeshTools.BatchOld(bussinessType.gameObject, true);
+                batchedGO.transform.SetParent(staticAssets.transform);
             }
         }
     }
@@ -128,9 +128,9 @@ public class EnvironmentRegister : Singleton<EnvironmentRegister>
                 {
                     if (environmentAssets[i, j, k] != null)
                     {
-                        GameObject gameObject = GameObject.CreatePrimitive(PrimitiveType.Cube);
-                        gameObject.transform.position = new Vector3((float)i, (float)j, (float)k);
-                        gameObject.name = environmentAssets[i, j, k].gameObject.name;
+                        GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
+                        cube.transform.position = new Vector3(i, j, k);
+                        cube.name = environmentAssets[i, j, k].gameObject.name;
                     }
                 }
             }
